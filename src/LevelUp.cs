@@ -1,0 +1,23 @@
+public class LevelUp : IWin
+{
+	private WIN_TYPE type;
+	private long score;
+
+	/// <summary>
+	/// The amount is taken as int and widened to long.
+	/// </summary>
+	public LevelUp(int winAmount){
+		type = WIN_TYPE.LEVEL_UP;
+		score = winAmount;
+	}
+
+	// Misc methods
+	public WIN_TYPE getWinType(){
+		return type;
+	}
+	
+	public long getWinAmount(){
+		return score;
+	}
+
+}

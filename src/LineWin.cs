@@ -1,0 +1,22 @@
+public class LineWin : IWin
+{
+	private WIN_TYPE type;
+	private long score;
+	
+	/// <summary>
+	/// The amount is taken as int and widened to long.
+	/// </summary>
+	public LineWin(int winAmount){
+		type = WIN_TYPE.LINE;
+		score = winAmount;
+	}
+	
+	// Misc methods
+	public WIN_TYPE getWinType(){
+		return type;
+	}
+	
+	public long getWinAmount(){
+		return score;
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no behaviour of its own.
+/// </summary>
+public class WinItem : MonoBehaviour {
+	void Start () {
+	}
+
+	void Update () {
+	}
+}
