@@ -1,0 +1,3 @@
+public interface ITextComponent {
+	string text { get; set; }
+}

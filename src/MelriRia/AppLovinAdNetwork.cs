@@ -1,0 +1,30 @@
+namespace MelriRia
+{
+    public class AppLovinAdNetwork : AdNetwork {
+
+        void Awake() {
+            this.adNetworkId = AdManager.AdNetworkId.AppLovin;
+        }
+
+        public override void ShowInterstitial(string placement)
+        {
+            InterstitialManager.sharedManager().reportInterstitialCalled(player, placement, InterstitialManager.InterstitialSource.APPLOVIN);
+            base.ShowInterstitial(placement);
+            InterstitialDisplayStatus displayStatus = this.interstitialsStatusDictionary[placement];
+            if (AppLovin.HasPreloadedInterstitial())
+            {
+                AppLovin.ShowInterstitial(delegate {
+                    displayStatus.interstitialDisplayed = true;
+                    InterstitialManager.sharedManager().reportInterstitialShown(player, placement, InterstitialManager.InterstitialSource.APPLOVIN);
+                    this.onInterstitialShow(this.adNetworkId, placement);
+                });
+            }
+            else
+            {
+                // No fill: AdManager goes on to the next network once the placement's time is up.
+                displayStatus.interstitialLoadFailed = true;
+                this.onInterstitialLoadFailed(this.adNetworkId, placement);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelriRia {
+	public interface IPlayer {
+		long getBalance();
+		string getDeviceId();
+		int getLevel();
+	}
+}

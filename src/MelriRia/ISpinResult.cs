@@ -1,0 +1,5 @@
+namespace MelriRia {
+	public interface ISpinResult {
+		long winAmount { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace MelriRia
+{
+    public class InterstitialDisplayStatus {
+        public bool interstitialDisplayed;
+        public bool interstitialLoadFailed;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace MelriRia
+{
+    public class SalePromoScreen : MonoBehaviour {
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the AppLovin SDK (interstitials): no ad is filled unless a test gives one (SetInterstitialForTest).
+using System;
+
+public static class AppLovin
+{
+    static bool interstitialReady;
+
+    public static bool HasPreloadedInterstitial()
+    {
+        return interstitialReady;
+    }
+
+    // Showing uses up the ready ad and raises the displayed callback at once.
+    public static void ShowInterstitial(Action onDisplayed)
+    {
+        if (!interstitialReady)
+            return;
+        interstitialReady = false;
+        onDisplayed();
+    }
+
+    public static void SetInterstitialForTest(bool available)
+    {
+        interstitialReady = available;
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the AppsFlyer attribution plug-in: records what it is told.
+public class AppsFlyer
+{
+    public static string DevKey;
+    public static string CustomerUserId;
+    public static int AppLaunchesTracked;
+
+    public static void setAppsFlyerKey(string key)
+    {
+        DevKey = key;
+    }
+
+    public static void trackAppLaunch()
+    {
+        AppLaunchesTracked++;
+    }
+
+    public static void setCustomerUserID(string id)
+    {
+        CustomerUserId = id;
+    }
+
+    public static void ResetForTest()
+    {
+        DevKey = null;
+        CustomerUserId = null;
+        AppLaunchesTracked = 0;
+    }
+}

@@ -1,0 +1,60 @@
+// Stand-in for the Chartboost SDK (ChartboostSDK): the "more apps" page, no fill unless a test gives it.
+namespace ChartboostSDK
+{
+    public sealed class CBLocation
+    {
+        public static readonly CBLocation Default = new CBLocation();
+
+        private CBLocation()
+        {
+        }
+    }
+
+    public class Chartboost
+    {
+        private static bool fill;
+        private static bool cached;
+
+        public static int MoreAppsCacheRequests;
+        public static int MoreAppsShown;
+
+        public static bool hasMoreApps(CBLocation location)
+        {
+            return cached;
+        }
+
+        public static void cacheMoreApps(CBLocation location)
+        {
+            MoreAppsCacheRequests++;
+            cached = fill;
+        }
+
+        // No screen here: a shown page is seen and dismissed at once.
+        public static void showMoreApps(CBLocation location)
+        {
+            if (!cached)
+                return;
+            cached = false;
+            MoreAppsShown++;
+        }
+
+        public static bool isImpressionVisible()
+        {
+            return false;
+        }
+
+        public static void SetMoreAppsForTest(bool available)
+        {
+            fill = available;
+            cached = available;
+        }
+
+        public static void ResetForTest()
+        {
+            fill = false;
+            cached = false;
+            MoreAppsCacheRequests = 0;
+            MoreAppsShown = 0;
+        }
+    }
+}
