@@ -60,15 +60,27 @@ public class Unibiller
     private static readonly List<PurchasableItem> items = new List<PurchasableItem>();
     private static readonly Dictionary<string, int> purchaseCounts = new Dictionary<string, int>();
 
-    public static UnibillError[] Errors { get { return new UnibillError[0]; } }
+    // What went wrong last: an unpaid purchase attempt fails
+    public static UnibillError[] Errors { get; private set; } = new UnibillError[0];
 
     public static PurchasableItem[] AllPurchasableItems { get { return items.ToArray(); } }
 
+    // The store answers on the next frame, as a device's store does some time after the request
     public static void Initialise()
     {
-        ready = true;
-        if (onBillerReady != null)
-            onBillerReady(UnibillState.SUCCESS);
+        Errors = new UnibillError[0];
+        new UnityEngine.GameObject("Unibill").AddComponent<StoreConnection>();
+    }
+
+    private class StoreConnection : UnityEngine.MonoBehaviour
+    {
+        void Update()
+        {
+            ready = true;
+            if (onBillerReady != null)
+                onBillerReady(UnibillState.SUCCESS);
+            Destroy(gameObject);
+        }
     }
 
     public static bool NeedsRefresh()
@@ -105,6 +117,7 @@ public class Unibiller
         nextReceipt = null;
         if (receipt == null)
         {
+            Errors = new[] { UnibillError.PURCHASE_ATTEMPT_FAILED };
             if (onPurchaseFailed != null)
                 onPurchaseFailed(purchasable);
             return;
@@ -119,9 +132,14 @@ public class Unibiller
         nextReceipt = receipt;
     }
 
-    // Subscribers stay: they belong to the game's objects, not to the biller.
     public static void ResetForTest()
     {
+        onBillerReady = null;
+        onTransactionsRestored = null;
+        onPurchaseCancelled = null;
+        onPurchaseFailed = null;
+        onPurchaseCompleteEvent = null;
+        Errors = new UnibillError[0];
         ready = false;
         nextReceipt = null;
         items.Clear();
