@@ -224,6 +224,7 @@ public class ResourceManager : MonoBehaviour {
                 info.result = DownloadCompletionResult.DownloadSucceeded;
 
                 stageBundles[name] = www.assetBundle;
+                PlayerPrefs.SetInt(name + "Version", version);
 
                 if (onDownloadProgressChange != null) {
                     onDownloadProgressChange(name, 1.0f);

@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable {
 	protected GameTest() {
 		EngineHost.Reset();
 		EngineHost.PersistentDataPath = dataPath;
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 		Environment.SetEnvironmentVariable("http_proxy", null);
 		foreach (Type type in typeof(AppEnvironment).Assembly.GetTypes()) {
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {

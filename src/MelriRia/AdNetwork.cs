@@ -24,10 +24,8 @@ namespace MelriRia
             this.resourceRequestTag = resourceRequestTag;
         }
 
-        /// <summary>
-        /// Starts a fresh status for the placement, replacing the one of an earlier call, so the
-        /// network's callbacks find it right after this base call.
-        /// </summary>
+        // Starts a fresh status for the placement, replacing the one of an earlier call, so the
+        // network's callbacks find it right after this base call.
         public virtual void ShowInterstitial(string placement) {
             interstitialsStatusDictionary[placement] = new InterstitialDisplayStatus();
             lastInterstitialPlacement = placement;

@@ -3,11 +3,9 @@ using UnityEngine;
 
 namespace MelriRia
 {
-    /// <summary>
-    /// The sliding ad icon (the "IconSlider" prefab). It is laid out at its shown place; it slides
-    /// in from hiddenOffset away from there and back out, and then goes, since each ad gets a new
-    /// slider.
-    /// </summary>
+    // The sliding ad icon (the "IconSlider" prefab). It is laid out at its shown place; it slides
+    // in from hiddenOffset away from there and back out, and then goes, since each ad gets a new
+    // slider.
     public class AdSlider : MonoBehaviour {
         public Vector3 hiddenOffset = new Vector3(-4f, 0f, 0f);
 

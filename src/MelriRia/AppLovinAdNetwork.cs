@@ -21,7 +21,7 @@ namespace MelriRia
             }
             else
             {
-                // No fill: AdManager goes on to the next network once the placement's time is up.
+                // No ad to show counts as a failed load.
                 displayStatus.interstitialLoadFailed = true;
                 this.onInterstitialLoadFailed(this.adNetworkId, placement);
             }

@@ -2,10 +2,8 @@ using ChartboostSDK;
 
 namespace MelriRia
 {
-    /// <summary>
-    /// Chartboost's full-screen ad here is its "more apps" page, the one AppEnvironment caches at
-    /// launch. It is cached again after every call, so a later call can show it.
-    /// </summary>
+    // Chartboost's full-screen ad here is its "more apps" page, the one AppEnvironment caches at
+    // launch. It is cached again after every call, so a later call can show it.
     public class ChartboostAdNetwork : AdNetwork {
 
         void Awake() {

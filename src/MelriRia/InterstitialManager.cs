@@ -2,10 +2,8 @@ using System.Collections.Generic;
 
 namespace MelriRia
 {
-    /// <summary>
-    /// Reports the ads' progress to the game server through AnalyticsManager: the standard report
-    /// with the placement and the network that served it (or the sliding ad's duration).
-    /// </summary>
+    // Reports the ads' progress to the game server through AnalyticsManager: the standard report
+    // with the placement and the network that served it (or the sliding ad's duration).
     public class InterstitialManager {
         public enum InterstitialSource
         {

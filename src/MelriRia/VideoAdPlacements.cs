@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace MelriRia
 {
     public class VideoAdPlacements {
-        // Seconds AdManager gives the networks of each placement before it asks the next ones.
+        // Seconds AdManager waits, in all, on a placement's first networks before it calls the rest at once.
         public static Dictionary<string, float> livingTimePerNetwork = new Dictionary<string, float>()
         {
             { "Level Up", 3f },
