@@ -72,3 +72,55 @@ public class StartTests : GameTest {
 		Assert.True(vikings == null);
 	}
 }
+
+public class LifecycleTests : GameTest {
+	public LifecycleTests() {
+		StartServer();
+		server.SetAnswer("specialgift.php", "{\"isgift\": false}");
+		Scenes.RegisterPrefabs();
+		Scenes.Boot();
+		RunUntil(() => Received("specialgift.php") && Received("getcoinstore.php") && Received("getAdNetworksPriority.php"));
+	}
+
+	private int Requests(string endpoint) {
+		return server.Received.Count(request => request.path == "/" + endpoint);
+	}
+
+	[Fact]
+	public void PauseEndsTheSessionAndResumeAfterFiveMinutesReloadsSaleAndInterstitial() {
+		Assert.True(AppEnvironment.instance.canCollect());
+		EngineHost.ApplicationPause(true);
+		Assert.False(FlurryAgent.SessionOpen);
+		Assert.Single(ELANManager.Scheduled);
+		Assert.Equal(3 * 3600, ELANManager.Scheduled[0].delay);
+
+		EngineHost.ApplicationPause(false);
+		RunUntil(() => Requests("specialgift.php") == 2);
+		Assert.True(FlurryAgent.SessionOpen);
+		Assert.Equal((1, 1), (Requests("getcoinstore.php"), Requests("getAdNetworksPriority.php")));
+
+		EngineHost.ApplicationPause(true);
+		typeof(AppEnvironment).GetField("lastApplicationQuitTime", BindingFlags.NonPublic | BindingFlags.Instance)
+			.SetValue(AppEnvironment.instance, DateTime.Now.AddMinutes(-5));
+		EngineHost.ApplicationPause(false);
+		RunUntil(() => Requests("specialgift.php") == 3 && Requests("getcoinstore.php") == 2 && Requests("getAdNetworksPriority.php") == 2);
+	}
+
+	[Fact]
+	public void BackKeyOnAndroidAsksToExitAndNoResumes() {
+		EngineHost.Platform = RuntimePlatform.Android;
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Frame();
+		Dialog exit = (Dialog)UnityEngine.Object.FindObjectOfType(typeof(Dialog));
+		Assert.Equal(("Are you sure you want to exit?", "Yes", "No"), (exit.messageText.text, exit.button1Text.text, exit.button2Text.text));
+		Assert.Equal(0f, Time.timeScale);
+		RunUntil(() => LastForm("getAdNetworksPriority.php")["placement"] == "pressed back with score '0'");
+
+		EngineHost.Frame();
+		exit.button2.SimulateClick();
+		EngineHost.Frame();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(EngineHost.QuitCalled);
+		Assert.True(exit == null);
+	}
+}
