@@ -22,7 +22,7 @@ namespace MelriRia.GUI
 
 		//Set from inspector
 		public GameObject _backPanel;
-		public LobbyMachineButton _machineButton;
+		public PandaSlotsLobbyMachineButton _machineButton;
 		public tk2dSprite _machineTitleText;
 		public float _scrollAreaFocusPosition;
 		

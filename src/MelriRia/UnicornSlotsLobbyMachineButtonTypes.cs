@@ -1,0 +1,7 @@
+namespace MelriRia {
+	public enum UnicornSlotsLobbyMachineButtonTypes {
+		Stage,
+		MoreGames,
+		ComingSoon
+	}
+}
