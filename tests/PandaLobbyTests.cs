@@ -123,12 +123,12 @@ public class PandaLobbyTests : GameTest {
 		Assert.Equal(0, X("Dwarf"), 3);
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TurboSlotsStageLoader)));
 
+		lobby.scrollableArea.SimulateSwipe(0.3f);
+		EngineHost.Run(10);
 		Button("Dwarf").button.SimulateClick();
 		RunUntil(() => AppEnvironment.instance.getStageName() == "Dwarf");
-		EngineHost.Frame();
 		Assert.True(lobby == null);
-		EngineHost.Run(30);
-		Assert.Equal(0, X("Dwarf"), 3);
+		Assert.Equal(0.3f, ((PandaSlotsLobbyGUI)UnityEngine.Object.FindObjectOfType(typeof(PandaSlotsLobbyGUI))).scrollableArea.Value);
 	}
 
 	[Fact]

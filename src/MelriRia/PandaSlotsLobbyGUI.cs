@@ -52,8 +52,8 @@ namespace MelriRia
 
 		private float _scrollProgressProp = 0f;
 		/// <summary>
-		/// Setting this moves the scroll area without raising its scroll event, so it saves the
-		/// position itself; it is the property that GoKit tweens by name.
+		/// Setting this moves the scroll area without raising its scroll event; it is the property
+		/// that GoKit tweens by name.
 		/// </summary>
 		public float scrollProgressProp
 		{
@@ -65,7 +65,6 @@ namespace MelriRia
 			{
 				_scrollProgressProp = value;
 				scrollableArea.SetScrollPercentWithoutEvent(_scrollProgressProp);
-				_persistentData._lastScrollAreaPosition = scrollableArea.Value;
 			}
 		}
 
