@@ -10,6 +10,9 @@ namespace MelriRia {
 
 		void Awake() {
 			gui = GetComponentInChildren<AbstractLobbyGUI>();
+			// Held until the stage is given its player and open trigger, so the screen starts with
+			// them even when the stage is already in the scene at launch.
+			gui.enabled = false;
 			gui.onMachinePress += onMachinePress;
 			gui.onCollectPress += onCollectPress;
 			gui.onMoreGamesPress += onMoreGamesPress;
@@ -18,6 +21,7 @@ namespace MelriRia {
 		public override void setOpenTriggerType(StageOpenTriggerType openTriggerType) {
 			base.setOpenTriggerType(openTriggerType);
 			gui.setStageOpenTriggerType(openTriggerType);
+			gui.enabled = true;
 		}
 
 		/// <summary>
