@@ -17,7 +17,7 @@ public class MachineGUI : MonoBehaviour {
     public tk2dUIItem openStoreButton;
     public tk2dUIItem settingsButton;
     public tk2dUIItem menuButton;
-    public CollectButton collectButton;
+    public TurboSlotsLobbyCollectButton collectButton;
     public tk2dTextMesh winLabel;
     public tk2dTextMesh balanceLabel;
     public GameObject freeSpinsContainer, SparkelsOnFreeSpinsContainer;

@@ -1,0 +1,6 @@
+namespace MelriRia {
+	public enum MachineType {
+		CLASSIC,
+		CASCADE
+	}
+}

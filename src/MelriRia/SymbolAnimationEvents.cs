@@ -1,0 +1,5 @@
+namespace MelriRia {
+	public enum SymbolAnimationEvents {
+		ON_WINNING_LINE_DRAWING
+	}
+}

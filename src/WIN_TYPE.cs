@@ -1,0 +1,9 @@
+public enum WIN_TYPE {
+	LINE,
+	SCATTER,
+	BONUS,
+	JACKPOT,
+	FLYING_SACK,
+	LEVEL_UP,
+	BIG_WIN
+}
