@@ -190,6 +190,8 @@ namespace MelriRia.Bonuses
 		IEnumerator processItemScorePressed(CommonMultiSelectionBonusItem item)
 		{
 			item.ShowNormalSelected();
+			// Doubled only when the x2 came before this pick, not during its reveal delay.
+			bool isX2ModeAtPress = isX2Mode;
 
 			item.Disable ();
 			// The lock is released before the reveal delay, so the player can pick again while the
@@ -198,9 +200,9 @@ namespace MelriRia.Bonuses
 
 			yield return new WaitForSeconds(k_TIME_DELAY_AFTER_ITEM_WAS_PRESSED); // causes delays before begin of score analyzing
 			SoundManager.sharedManager().playEffect(a_item_score_received);
-			item.ShowWin(isX2Mode);
+			item.ShowWin(isX2ModeAtPress);
 
-			// GetScore is read after ShowWin(isX2Mode), which presumably makes any doubling
+			// GetScore is read after ShowWin, which presumably makes any doubling
 			// visible in the value added.
 			addToScore(item.GetScore());
 
@@ -225,7 +227,7 @@ namespace MelriRia.Bonuses
 
 		IEnumerator processItemX2Pressed(CommonMultiSelectionBonusItem item)
 		{
-			// Set before any other step, so every later score reveal and shuffle sees x2 mode.
+			// Set before any other step, so every later pick and shuffle sees x2 mode.
 			isX2Mode = true;
 			item.ShowX2Selected();
 			item.Disable ();
@@ -260,9 +262,10 @@ namespace MelriRia.Bonuses
 			yield return new WaitForSeconds(k_TIME_DELAY_AFTER_ITEM_WAS_PRESSED); // causes delays before begin of score analyzing
 			SoundManager.sharedManager().playEffect( a_item_shuffle_received );
 			yield return new WaitForSeconds(1f); // causes delay at the end of reward animation
-			// The shuffle re-enables every item but never clears itemInProcess, so the lock stays
-			// set from this point on.
+			// The lock is released once the shuffled items are back.
 			StartCoroutine (shuffle ());
+			yield return new WaitForSeconds (k_TIME_DELAY_AFTER_SHUFFLE_ANIMATION_TO_CHANGE_ITEM_SPRITE);
+			onItemFinishProcessing();
 		}
 		
 		void startGameWithResult(Queue<ItemData> bonusGameResult)
