@@ -243,6 +243,7 @@ public class ResourceManager : MonoBehaviour {
                 info.stageName = name;
                 info.localDownload = localDownload;
                 info.result = DownloadCompletionResult.DownloadFailed;
+                stagesBeingDownloaded.Remove(name);
                 onDownloadCompleted(name, info);
 
                 Debug.Log(www.error + ": " + www.url);

@@ -97,7 +97,7 @@ public class TurboLobbyTests : GameTest {
 	}
 
 	[Fact]
-	public void FailedDownloadShowsThePopupUntilPressed() {
+	public void FailedDownloadShowsThePopupUntilPressedAndCanBeRetried() {
 		server.SetAnswer("getupdates.php", "{\"url\": \"http://game-server.example/missing.php\"}");
 		Boot();
 		Machine("Vikings").SimulateClick();
@@ -108,6 +108,11 @@ public class TurboLobbyTests : GameTest {
 		EngineHost.Frame();
 		Assert.True(popup == null);
 		Assert.True(Machine("Vikings").enabled);
+
+		server.SetAnswer("getupdates.php", "{\"url\": \"http://game-server.example/bundles/{stage}.unity3d\"}");
+		Machine("Vikings").SimulateClick();
+		RunUntil(() => ResourceManager.sharedManager.isStageAvailable("Vikings"));
+		Assert.Equal(2, server.Received.Count(request => request.path == "/getupdates.php"));
 	}
 
 	[Fact]
