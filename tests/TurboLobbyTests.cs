@@ -51,13 +51,14 @@ public class TurboLobbyTests : GameTest {
 	}
 
 	[Fact]
-	public void CollectGivesTheLevelsBonusWithFlyingCoinsAndSchedulesTheReminder() {
+	public void CollectGivesTheLevelsBonusOnceWithFlyingCoinsAndSchedulesTheReminder() {
 		Boot();
 		EngineHost.Run(30);
 		Assert.True(lobby.collectButton.collectSprite.activeSelf);
 		lobby.collectButton.button.SimulateClick();
 		EngineHost.Frame();
 		Assert.NotNull(GameObject.Find("Coin"));
+		lobby.collectButton.button.SimulateClick();
 		EngineHost.Run(90);
 
 		Assert.Equal("10,600", lobby.balanceText.text);

@@ -69,6 +69,9 @@ namespace MelriRia {
 		}
 
 		private void onCollectPress() {
+			if (!AppEnvironment.instance.canCollect()) {
+				return;
+			}
 			AppEnvironment.instance.Collect();
 			gui.setBalance(player.getBalance());
 			gui.shootCoinsAnimation();
