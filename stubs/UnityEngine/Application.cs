@@ -148,6 +148,7 @@ public sealed class Input {
 }
 
 // In memory; Save() writes all to PlayerPrefs.json under persistentDataPath, read back on first use.
+// As Unity's player does when it closes, what is held is also written when the process ends.
 public sealed class PlayerPrefs {
     internal class Store {
         public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
@@ -157,6 +158,10 @@ public sealed class PlayerPrefs {
 
     internal static Store store;
     static string loadedFrom;
+
+    static PlayerPrefs() {
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (store != null) Save(); };
+    }
 
     static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
