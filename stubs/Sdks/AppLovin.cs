@@ -1,4 +1,4 @@
-// Stand-in for the AppLovin SDK (interstitials): no ad is filled unless a test gives one (SetInterstitialForTest).
+// Stand-in for the AppLovin SDK (interstitials): no ad is ever filled.
 using System;
 
 public static class AppLovin
@@ -17,10 +17,5 @@ public static class AppLovin
             return;
         interstitialReady = false;
         onDisplayed();
-    }
-
-    public static void SetInterstitialForTest(bool available)
-    {
-        interstitialReady = available;
     }
 }

@@ -3,7 +3,6 @@ public class AppsFlyer
 {
     public static string DevKey;
     public static string CustomerUserId;
-    public static int AppLaunchesTracked;
 
     public static void setAppsFlyerKey(string key)
     {
@@ -12,7 +11,6 @@ public class AppsFlyer
 
     public static void trackAppLaunch()
     {
-        AppLaunchesTracked++;
     }
 
     public static void setCustomerUserID(string id)
@@ -24,6 +22,5 @@ public class AppsFlyer
     {
         DevKey = null;
         CustomerUserId = null;
-        AppLaunchesTracked = 0;
     }
 }

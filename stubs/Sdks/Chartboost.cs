@@ -1,4 +1,4 @@
-// Stand-in for the Chartboost SDK (ChartboostSDK): the "more apps" page, no fill unless a test gives it.
+// Stand-in for the Chartboost SDK (ChartboostSDK): the "more apps" page, never filled.
 namespace ChartboostSDK
 {
     public sealed class CBLocation
@@ -15,9 +15,6 @@ namespace ChartboostSDK
         private static bool fill;
         private static bool cached;
 
-        public static int MoreAppsCacheRequests;
-        public static int MoreAppsShown;
-
         public static bool hasMoreApps(CBLocation location)
         {
             return cached;
@@ -25,7 +22,6 @@ namespace ChartboostSDK
 
         public static void cacheMoreApps(CBLocation location)
         {
-            MoreAppsCacheRequests++;
             cached = fill;
         }
 
@@ -35,7 +31,6 @@ namespace ChartboostSDK
             if (!cached)
                 return;
             cached = false;
-            MoreAppsShown++;
         }
 
         public static bool isImpressionVisible()
@@ -43,18 +38,10 @@ namespace ChartboostSDK
             return false;
         }
 
-        public static void SetMoreAppsForTest(bool available)
-        {
-            fill = available;
-            cached = available;
-        }
-
         public static void ResetForTest()
         {
             fill = false;
             cached = false;
-            MoreAppsCacheRequests = 0;
-            MoreAppsShown = 0;
         }
     }
 }

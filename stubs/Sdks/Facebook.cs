@@ -14,7 +14,6 @@ public sealed class FB
     private static string nextUserId;
 
     public static string AppId;
-    public static int ActivateAppCount;
 
     public static bool IsLoggedIn { get; private set; }
     public static string UserId { get; private set; }
@@ -47,7 +46,6 @@ public sealed class FB
 
     public static void ActivateApp()
     {
-        ActivateAppCount++;
     }
 
     public static void SetNextLoginForTest(bool success, string userId)
@@ -62,6 +60,5 @@ public sealed class FB
         nextLoginSucceeds = false;
         nextUserId = null;
         AppId = null;
-        ActivateAppCount = 0;
     }
 }

@@ -1,9 +1,8 @@
-// Stand-in for the Flurry analytics SDK (FlurryAgent): records sessions and logged events.
+// Stand-in for the Flurry analytics SDK (FlurryAgent): records sessions.
 using System.Collections.Generic;
 
 public class FlurryAgent
 {
-    public static readonly List<KeyValuePair<string, Dictionary<string, string>>> LoggedEvents = new List<KeyValuePair<string, Dictionary<string, string>>>();
     public static string SessionApiKey;
     public static bool SessionOpen;
 
@@ -25,12 +24,10 @@ public class FlurryAgent
 
     public void logEvent(string eventId, Dictionary<string, string> parameters)
     {
-        LoggedEvents.Add(new KeyValuePair<string, Dictionary<string, string>>(eventId, parameters));
     }
 
     public static void ResetForTest()
     {
-        LoggedEvents.Clear();
         SessionApiKey = null;
         SessionOpen = false;
     }

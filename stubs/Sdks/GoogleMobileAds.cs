@@ -1,6 +1,5 @@
-// Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api): interstitials get no fill unless a test gives it.
+// Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api): interstitials never get a fill.
 using System;
-using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
@@ -27,9 +26,6 @@ namespace GoogleMobileAds.Api
     {
         private static bool fill;
 
-        public static readonly List<string> LoadRequests = new List<string>();
-        public static int ShownCount;
-
         private readonly string adUnitId;
         private bool loaded;
 
@@ -47,7 +43,6 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            LoadRequests.Add(adUnitId);
             loaded = fill;
             if (loaded)
             {
@@ -71,7 +66,6 @@ namespace GoogleMobileAds.Api
             if (!loaded)
                 return;
             loaded = false;
-            ShownCount++;
             if (AdOpened != null)
                 AdOpened(this, EventArgs.Empty);
             if (AdClosing != null)
@@ -85,16 +79,9 @@ namespace GoogleMobileAds.Api
             loaded = false;
         }
 
-        public static void SetFillForTest(bool available)
-        {
-            fill = available;
-        }
-
         public static void ResetForTest()
         {
             fill = false;
-            LoadRequests.Clear();
-            ShownCount = 0;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the UniRate rating-prompt plug-in: keeps its settings; a test answers the prompt.
+// Stand-in for the UniRate rating-prompt plug-in: keeps its settings; no prompt is shown.
 using System;
 
 public class UniRate
@@ -23,13 +23,6 @@ public class UniRate
         if (Instance == null)
             Instance = new UniRate();
         return Instance;
-    }
-
-    public void AnswerPromptForTest(bool rate)
-    {
-        Action handler = rate ? OnUserAttemptToRate : OnUserDeclinedToRate;
-        if (handler != null)
-            handler();
     }
 
     public static void ResetForTest()

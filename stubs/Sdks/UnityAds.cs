@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads 1.x (UnityEngine.Advertisements): no ad is ready unless a test makes one.
+// Stand-in for Unity Ads 1.x (UnityEngine.Advertisements): no ad is ever ready.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -23,7 +23,6 @@ namespace UnityEngine.Advertisements
         public static string GameId;
         public static bool TestMode;
         public static bool PrecacheAllowed;
-        public static int ShownCount;
 
         public static bool isSupported { get { return true; } }
 
@@ -44,15 +43,8 @@ namespace UnityEngine.Advertisements
         public static void Show(string zoneId, ShowOptions options)
         {
             ShowResult result = ready ? ShowResult.Finished : ShowResult.Failed;
-            if (ready)
-                ShownCount++;
             if (options != null && options.resultCallback != null)
                 options.resultCallback(result);
-        }
-
-        public static void SetReadyForTest(bool isReady)
-        {
-            ready = isReady;
         }
 
         public static void ResetForTest()
@@ -61,7 +53,6 @@ namespace UnityEngine.Advertisements
             GameId = null;
             TestMode = false;
             PrecacheAllowed = false;
-            ShownCount = 0;
         }
     }
 }

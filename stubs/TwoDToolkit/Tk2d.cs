@@ -210,10 +210,9 @@ public class tk2dSpriteAnimationClip {
 	public WrapMode wrapMode;
 }
 
-// Plays its clip until the host ends it with SimulateClipCompleted().
+// Plays its clip; no clip ends here.
 public class tk2dSpriteAnimator : MonoBehaviour {
 	public bool playAutomatically = true;
-	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 
 	public tk2dSpriteAnimationClip CurrentClip { get; private set; }
 	public bool IsPlaying { get; private set; }
@@ -229,10 +228,5 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 			CurrentClip = new tk2dSpriteAnimationClip();
 		}
 		IsPlaying = true;
-	}
-
-	public void SimulateClipCompleted () {
-		IsPlaying = false;
-		if (AnimationCompleted != null) { AnimationCompleted(this, CurrentClip); }
 	}
 }

@@ -64,10 +64,6 @@ public sealed class Debug {
         Write(message, LogType.Log);
     }
 
-    public static void LogWarning(object message) {
-        Write(message, LogType.Warning);
-    }
-
     public static void LogError(object message) {
         Write(message, LogType.Error);
     }
@@ -103,7 +99,6 @@ public sealed class Time {
     public static float time { get { return (float)now; } }
     public static float deltaTime { get; private set; }
     public static float timeScale { get; set; } = 1f;
-    public static float realtimeSinceStartup { get { return (float)realNow; } }
     public static int frameCount { get; private set; }
 
     internal static void Advance(float unscaledDelta) {
@@ -183,11 +178,6 @@ public sealed class PlayerPrefs {
         S.ints.Remove(key);
         S.floats.Remove(key);
         S.strings.Remove(key);
-    }
-
-    public static void DeleteAll() {
-        store = new Store();
-        loadedFrom = FilePath;
     }
 
     public static void SetInt(string key, int value) {

@@ -26,11 +26,6 @@ public struct Vector3 {
         return (a - b).magnitude;
     }
 
-    public static Vector3 Lerp(Vector3 a, Vector3 b, float t) {
-        t = Mathf.Clamp01(t);
-        return a + (b - a) * t;
-    }
-
     public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
     public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
     public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -95,15 +90,8 @@ public struct Color {
     public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
     public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-    public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
     public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
     public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-    public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-    public static Color Lerp(Color a, Color b, float t) {
-        t = Mathf.Clamp01(t);
-        return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-    }
 
     public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 }
@@ -147,7 +135,6 @@ public struct Mathf {
     public static float Max(float a, float b) { return a > b ? a : b; }
     public static float Min(float a, float b) { return a < b ? a : b; }
     public static float Abs(float f) { return Math.Abs(f); }
-    public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     public static float MoveTowards(float current, float target, float maxDelta) { return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta; }
 }
 

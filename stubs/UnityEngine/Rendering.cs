@@ -76,18 +76,13 @@ public sealed class ParticleSystem : Component {
     }
 }
 
-// Records the parameters set; the current state is what the host sets with SetStateForHost.
+// Records the triggers set; the current state is what the host sets with SetStateForHost.
 public sealed class Animator : Behaviour {
     [NonSerialized] public List<string> triggers = new List<string>();
-    [NonSerialized] public Dictionary<string, bool> bools = new Dictionary<string, bool>();
     AnimatorStateInfo state;
 
     public void SetTrigger(string name) {
         triggers.Add(name);
-    }
-
-    public void SetBool(string name, bool value) {
-        bools[name] = value;
     }
 
     public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
