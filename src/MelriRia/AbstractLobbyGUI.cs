@@ -8,9 +8,9 @@ namespace MelriRia {
 	/// </summary>
 	public abstract class AbstractLobbyGUI : MonoBehaviour {
 		public event Action<string> onMachinePress;
-		public event Action onCollectPress;
-		public event Action onSettingsPress;
-		public event Action onMoreGamesPress;
+		public event Action onCollectPressed;
+		public event Action onSettingsPressed;
+		public event Action onMoreGamesPressed;
 		public event Action onOpenStore;
 
 		protected void OnMachinePress(string machineName) {
@@ -20,15 +20,15 @@ namespace MelriRia {
 		}
 
 		protected void OnCollectPress() {
-			raise(onCollectPress);
+			raise(onCollectPressed);
 		}
 
 		protected void OnSettingsPress() {
-			raise(onSettingsPress);
+			raise(onSettingsPressed);
 		}
 
 		protected void OnMoreGamesPress() {
-			raise(onMoreGamesPress);
+			raise(onMoreGamesPressed);
 		}
 
 		protected void OnOpenStore() {

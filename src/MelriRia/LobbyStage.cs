@@ -14,8 +14,8 @@ namespace MelriRia {
 			// them even when the stage is already in the scene at launch.
 			gui.enabled = false;
 			gui.onMachinePress += onMachinePress;
-			gui.onCollectPress += onCollectPress;
-			gui.onMoreGamesPress += onMoreGamesPress;
+			gui.onCollectPressed += onCollectPress;
+			gui.onMoreGamesPressed += onMoreGamesPress;
 		}
 
 		public override void setOpenTriggerType(StageOpenTriggerType openTriggerType) {
