@@ -1,8 +1,10 @@
-namespace MelriRia.Bonuses {
+namespace MelriRia.Bonuses
+{
 	/// <summary>
 	/// A result entry holds an amount (NumberValue) or a value of an enumeration (EnumValue).
 	/// </summary>
-	public enum BonusEntryType {
+	public enum BonusEntryType
+	{
 		NumberValue,
 		EnumValue
 	}

@@ -1,14 +1,17 @@
 using System;
 using UnityEngine;
 
-namespace MelriRia.Bonuses {
+namespace MelriRia.Bonuses
+{
 	/// <summary>
 	/// An item of the pick bonus. A press while it is enabled goes to the bonus, which then shows on
 	/// the item what the pick revealed: each look is a sprite of the item, each animation a trigger
 	/// of its animator.
 	/// </summary>
-	public class CommonMultiSelectionBonusItem : MonoBehaviour {
-		public enum e_CommonBonusItemType {
+	public class CommonMultiSelectionBonusItem : MonoBehaviour
+	{
+		public enum e_CommonBonusItemType
+		{
 			ITEM_SCORE,
 			ITEM_SHUFFLE,
 			ITEM_X2,
@@ -33,9 +36,12 @@ namespace MelriRia.Bonuses {
 		private int value = 0;
 		private bool doubled = false;
 
-		void Awake() {
-			button.OnClick += () => {
-				if (onItemPressed != null) {
+		void Awake()
+		{
+			button.OnClick += () =>
+			{
+				if (onItemPressed != null)
+				{
 					onItemPressed(this);
 				}
 			};
@@ -44,7 +50,8 @@ namespace MelriRia.Bonuses {
 		/// <summary>
 		/// Closed again and open to presses, as at the start of a round.
 		/// </summary>
-		public void Enable() {
+		public void Enable()
+		{
 			selected = false;
 			doubled = false;
 			valueText.text = "";
@@ -52,60 +59,74 @@ namespace MelriRia.Bonuses {
 			button.enabled = true;
 		}
 
-		public void Disable() {
+		public void Disable()
+		{
 			button.enabled = false;
 		}
 
-		public bool isSelected() {
+		public bool isSelected()
+		{
 			return selected;
 		}
 
-		public void SetItemValue(int value) {
+		public void SetItemValue(int value)
+		{
 			this.value = value;
 		}
 
-		public int GetScore() {
+		public int GetScore()
+		{
 			return doubled ? value * 2 : value;
 		}
 
-		public void ShowWin(bool isX2Mode) {
+		public void ShowWin(bool isX2Mode)
+		{
 			doubled = isX2Mode;
 			valueText.text = Tools.getNumericFormatString(GetScore());
 		}
 
-		public void ShowNormalSelected() {
+		public void ShowNormalSelected()
+		{
 			showSelected(scoreSpriteName);
 		}
 
-		public void ShowEndSelected() {
+		public void ShowEndSelected()
+		{
 			showSelected(endSpriteName);
 		}
 
-		public void ShowX2Selected() {
+		public void ShowX2Selected()
+		{
 			showSelected(x2SpriteName);
 		}
 
-		public void ShowShuffleSelected() {
+		public void ShowShuffleSelected()
+		{
 			showSelected(shuffleSpriteName);
 		}
 
-		public void ShowGoldStatic() {
+		public void ShowGoldStatic()
+		{
 			sprite.SetSprite(goldSpriteName);
 		}
 
-		public void PlayAnimation() {
+		public void PlayAnimation()
+		{
 			animator.SetTrigger("Shuffle");
 		}
 
-		public void AnimateChangeToGold(Action onComplete) {
+		public void AnimateChangeToGold(Action onComplete)
+		{
 			animator.SetTrigger("ChangeToGold");
 			ShowGoldStatic();
-			if (onComplete != null) {
+			if (onComplete != null)
+			{
 				onComplete();
 			}
 		}
 
-		private void showSelected(string spriteName) {
+		private void showSelected(string spriteName)
+		{
 			selected = true;
 			sprite.SetSprite(spriteName);
 		}

@@ -1,10 +1,12 @@
 using System;
 
-namespace MelriRia.Bonuses {
+namespace MelriRia.Bonuses
+{
 	/// <summary>
 	/// What an item selection bonus shows: its start, each pick going to its result, its end.
 	/// </summary>
-	public interface IItemSelectionAnimationComponent {
+	public interface IItemSelectionAnimationComponent
+	{
 		void init();
 
 		void PlayGameStartAnimation(Action onComplete);

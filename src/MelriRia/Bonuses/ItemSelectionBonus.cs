@@ -3,14 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-namespace MelriRia.Bonuses {
+namespace MelriRia.Bonuses
+{
 	/// <summary>
 	/// A bonus where each pick sends the item to a bucket, until one bucket is full: that bucket
 	/// wins the preset score. The IItemSelectionAnimationComponent on this object shows it all; the
 	/// Screen on this object is closed at the end.
 	/// </summary>
 	[RequireComponent(typeof(Screen))]
-	public class ItemSelectionBonus : AbstractPresetScoreBonus {
+	public class ItemSelectionBonus : AbstractPresetScoreBonus
+	{
 		public int itemsToFillBucket = 3;
 
 		// The bucket of each pick, in order; the last fills the winning bucket
@@ -23,14 +25,16 @@ namespace MelriRia.Bonuses {
 		private bool canPick = false;
 		private readonly System.Random random = new System.Random();
 
-		public override void StartBonus(int scoreAmount, Action onBonusEnd) {
+		public override void StartBonus(int scoreAmount, Action onBonusEnd)
+		{
 			this.onBonusEnd = onBonusEnd;
 			resultScore = scoreAmount;
 			animationComponent = (IItemSelectionAnimationComponent)GetComponent(typeof(IItemSelectionAnimationComponent));
 			animationComponent.init();
 
 			ItemSelectionBonusItem[] items = GetComponentsInChildren<ItemSelectionBonusItem>();
-			foreach (ItemSelectionBonusItem item in items) {
+			foreach (ItemSelectionBonusItem item in items)
+			{
 				item.onItemPressed += OnItemPressed;
 			}
 			resultsAsList = makeResults(GetComponentsInChildren<ItemSelectionBucket>().Length, items.Length);
@@ -38,8 +42,10 @@ namespace MelriRia.Bonuses {
 			animationComponent.PlayGameStartAnimation(() => canPick = true);
 		}
 
-		void OnItemPressed(ItemSelectionBonusItem item) {
-			if (!canPick) {
+		void OnItemPressed(ItemSelectionBonusItem item)
+		{
+			if (!canPick)
+			{
 				return;
 			}
 			item.button.enabled = false;
@@ -48,7 +54,8 @@ namespace MelriRia.Bonuses {
 			animationComponent.animateAction(result, item, canPick ? (Action)null : endGame);
 		}
 
-		void endGame() {
+		void endGame()
+		{
 			animationComponent.playGameOverAnimation(() => GetComponent<Screen>().Close(onBonusEnd));
 		}
 
@@ -56,12 +63,15 @@ namespace MelriRia.Bonuses {
 		/// The other buckets get fewer items than fill a bucket, as many as the items allow besides
 		/// the winner's; the winner's last item comes last.
 		/// </summary>
-		private List<BonusResultEntry> makeResults(int bucketCount, int itemCount) {
+		private List<BonusResultEntry> makeResults(int bucketCount, int itemCount)
+		{
 			int winner = random.Next(bucketCount);
 			List<int> buckets = Enumerable.Repeat(winner, itemsToFillBucket - 1).ToList();
-			for (int bucket = 0; bucket < bucketCount; bucket++) {
+			for (int bucket = 0; bucket < bucketCount; bucket++)
+			{
 				int count = bucket == winner ? 0 : random.Next(itemsToFillBucket);
-				for (int i = 0; i < count && buckets.Count < itemCount - 1; i++) {
+				for (int i = 0; i < count && buckets.Count < itemCount - 1; i++)
+				{
 					buckets.Add(bucket);
 				}
 			}
