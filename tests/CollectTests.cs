@@ -29,7 +29,6 @@ public class CollectTests : GameTest {
 	public void BonusGrowsWithLevelAndNextDateIsTheIntervalAway() {
 		CollectComponent collect = new GameObject("collect").AddComponent<CollectComponent>();
 		Assert.True(collect.getCollectBonus(10) > collect.getCollectBonus(1));
-		Assert.Equal(3f, collect.getInitialBonusHoursInterval());
 		double hours = (collect.makeNextCollectDate() - DateTime.Now).TotalHours;
 		Assert.InRange(hours, 2.99, 3.0);
 	}

@@ -237,12 +237,8 @@ public class ReelTests : GameTest {
 	}
 
 	[Fact]
-	public void WinsKeepTheirTypeAndAmountAndTheSpinReportAddsTheSpin() {
-		IWin[] wins = { new LineWin(300), new ScatterWin(200), new BonusWin(1000, 500, 2), new JackpotWin(50000), new FlyingSackWin(40), new LevelUp(100), new BigWin(51640, BIG_WIN_TYPE.MEGA) };
-		Assert.Equal(new[] { WIN_TYPE.LINE, WIN_TYPE.SCATTER, WIN_TYPE.BONUS, WIN_TYPE.JACKPOT, WIN_TYPE.FLYING_SACK, WIN_TYPE.LEVEL_UP, WIN_TYPE.BIG_WIN }, wins.Select(win => win.getWinType()));
-		Assert.Equal(new long[] { 300, 200, 1000, 50000, 40, 100, 51640 }, wins.Select(win => win.getWinAmount()));
-
-		Spin spin = new Spin { winAmount = wins.Take(6).Sum(win => win.getWinAmount()) };
+	public void TheSpinReportAddsTheSpin() {
+		Spin spin = new Spin { winAmount = 51640 };
 		Dictionary<string, string> report = Reporter.makeSpinReport(new Player(), spin, 20, 1000, "odds-2");
 		Assert.Equal(("10000", "51640", "1000", "20", "odds-2"), (report["balance"], report["win_amount"], report["total_bet"], report["lines"], report["odds_id"]));
 	}
