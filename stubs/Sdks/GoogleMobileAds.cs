@@ -26,7 +26,6 @@ namespace GoogleMobileAds.Api
     {
         private static bool fill;
 
-        private readonly string adUnitId;
         private bool loaded;
 
         public event EventHandler<EventArgs> AdLoaded;
@@ -38,7 +37,6 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId)
         {
-            this.adUnitId = adUnitId;
         }
 
         public void LoadAd(AdRequest request)
