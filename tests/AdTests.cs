@@ -82,10 +82,10 @@ public class AdTests : GameTest {
 			root.AddComponent<SpriteRenderer>();
 			root.AddComponent<tk2dUIItem>();
 		});
-		EngineHost.Frame();
-		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType(typeof(AdSlider)) != null, 20f, 1f));
+		EngineHost.Run(120, 1f);
+		RunUntil(() => Object.FindObjectOfType(typeof(AdSlider)) != null);
 		AdSlider slider = (AdSlider)Object.FindObjectOfType(typeof(AdSlider));
-		Assert.True(EngineHost.RunUntil(() => Reports("SLIDING_OFFER_SHOWN", "duration_sec").Count == 1));
+		RunUntil(() => Reports("SLIDING_OFFER_SHOWN", "duration_sec").Count == 1);
 
 		slider.GetComponent<tk2dUIItem>().SimulateClick();
 		Assert.Equal("http://game-server.example/apps/othergame4.html", EngineHost.OpenedUrls.Single());
