@@ -158,6 +158,14 @@ public class ResourceManager : MonoBehaviour {
                         }
                         else {
                             stagesBeingDownloaded.Remove(stageName);
+
+                            DownloadCompletionInfo info = new DownloadCompletionInfo();
+                            info.stageName = stageName;
+                            info.localDownload = false;
+                            info.result = DownloadCompletionResult.DownloadFailed;
+                            if (onDownloadCompleted != null) {
+                                onDownloadCompleted(stageName, info);
+                            }
                         }
                     },
                     (WWW completedRequest) => {
@@ -168,7 +176,9 @@ public class ResourceManager : MonoBehaviour {
                         info.stageName = stageName;
                         info.localDownload = false;
                         info.result = DownloadCompletionResult.DownloadFailed;
-                        onDownloadCompleted(stageName, info);
+                        if (onDownloadCompleted != null) {
+                            onDownloadCompleted(stageName, info);
+                        }
 
                     });
             }
@@ -230,11 +240,11 @@ public class ResourceManager : MonoBehaviour {
                     onDownloadProgressChange(name, 1.0f);
                 }
 
-                if (onDownloadCompleted != null) {
-                    if (!localDownload) {
-                        stagesBeingDownloaded.Remove(name);
-                    }
+                if (!localDownload) {
+                    stagesBeingDownloaded.Remove(name);
+                }
 
+                if (onDownloadCompleted != null) {
                     onDownloadCompleted(name, info);
                 }
 
@@ -244,7 +254,9 @@ public class ResourceManager : MonoBehaviour {
                 info.localDownload = localDownload;
                 info.result = DownloadCompletionResult.DownloadFailed;
                 stagesBeingDownloaded.Remove(name);
-                onDownloadCompleted(name, info);
+                if (onDownloadCompleted != null) {
+                    onDownloadCompleted(name, info);
+                }
 
                 Debug.Log(www.error + ": " + www.url);
             }

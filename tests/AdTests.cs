@@ -39,7 +39,7 @@ public class AdTests : GameTest {
 
 	[Fact]
 	public void InterstitialAsksTheNetworksInTheServersOrderAndOwnAdShowsItsImage() {
-		server.SetAnswer("getAdNetworksPriority.php", "{\"adNetworks\": [\"AppLovin\", \"MelriRia\", \"Nowhere\"]}");
+		server.SetAnswer("getAdNetworksPriority.php", "{\"adNetworks\": [\"AppLovin\", \"UnityAds\", \"MelriRia\", \"Nowhere\"]}");
 		Texture2D shown = null;
 		InterstitialData shownAd = null;
 		ads.onShowNetworkInterstital += (texture, ad) => (shown, shownAd) = (texture, ad);
@@ -47,13 +47,26 @@ public class AdTests : GameTest {
 		ads.onInterstitialShow += () => showCount++;
 
 		ads.ShowInterstitial("Level Up", true);
+		// The server answers while the game's clock stands still; each network has 3 s.
+		System.Func<bool> answered = () => Object.FindObjectOfType(typeof(ServerRequest)) == null;
+		EngineHost.RunUntil(answered, 10f, 0f);
+		EngineHost.Run(150);
+		EngineHost.RunUntil(answered, 10f, 0f);
+		Assert.Equal(new[] { "APPLOVIN", "UNITYADS" }, Reports("INTERSTITIAL_CALLED", "source"));
 		RunUntil(() => shown != null);
 
 		Assert.Equal("Level Up", LastForm("getAdNetworksPriority.php")["placement"]);
-		Assert.Equal(new[] { "APPLOVIN", "MELRIRIA" }, Reports("INTERSTITIAL_CALLED", "source"));
+		Assert.Equal(new[] { "APPLOVIN", "UNITYADS", "MELRIRIA" }, Reports("INTERSTITIAL_CALLED", "source"));
 		Assert.Equal(64, shown.width);
 		Assert.Equal(("Level Up", "othergame1"), (shownAd.placement, shownAd.to_app_id));
 		Assert.Equal(1, showCount);
+
+		string failed = null;
+		ads.GetComponent<MelriRiaAdNetwork>().onInterstitialLoadFailed += (network, placement) => failed = placement;
+		server.SetAnswer("getinterstitial.php", "{\"error\": \"no ads\"}");
+		ads.ShowInterstitial("NoMoreCoins", false);
+		RunUntil(() => failed != null);
+		Assert.Equal("NoMoreCoins", failed);
 	}
 
 	[Fact]

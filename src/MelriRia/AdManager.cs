@@ -229,14 +229,14 @@ namespace MelriRia
 			serverRequest.sendRequest("getAdNetworksPriority.php", delegate(WWW www) {
 					Debug.Log("getAdNetworksPriority:" + www.text);
 					JSONObject jsonResult = new JSONObject(www.text, false);
-					if(jsonResult){
+					if(jsonResult && jsonResult.GetField("adNetworks")){
 						if (!adNetworksPriorityDictionary.ContainsKey(placement))
 						{
 							adNetworksPriorityDictionary.Add(placement, new List<AdNetworkId>());
 						}
 
-						// The list is cleared before refilling, so an empty or fully unparseable
-						// reply leaves this placement with no networks to try.
+						// The list is cleared before refilling, so an empty list or one of only unknown
+						// names leaves this placement with no networks to try.
 						adNetworksPriorityDictionary[placement].Clear();
 						JSONObject adNetworksJsonObject = jsonResult.GetField("adNetworks");
 						foreach(JSONObject network in adNetworksJsonObject.list)
@@ -254,8 +254,8 @@ namespace MelriRia
 							}
 						}
 						
-						// onCompletion only runs when the reply parses. When it doesn't,
-						// ShowInterstitial shows nothing.
+						// onCompletion only runs when the reply parses and has the adNetworks field.
+						// When it doesn't, ShowInterstitial shows nothing and the list is kept.
 						if (onCompletion != null)
 						{
 							onCompletion();
@@ -426,7 +426,7 @@ namespace MelriRia
 			serverRequest.sendRequest("getmoregames.php", delegate(WWW www) {
 				Debug.Log("getmoregames:" + www.text);
 				JSONObject jsonResult = new JSONObject(www.text, false);
-				if(jsonResult != null)
+				if(jsonResult && jsonResult.GetField("more_games_data"))
 				{
 					JSONObject moreGameData = jsonResult.GetField("more_games_data");
 					for(int i = 0; i < moreGameData.Count; i++)
@@ -491,7 +491,7 @@ namespace MelriRia
 				if(jsonResult != null)
 				{
 					JSONObject ads = jsonResult.GetField("ads");
-					if(ads.Count > 0)
+					if(ads && ads.Count > 0)
 					{
 						JSONObject ad = ads[0];
 						JSONObject adImageUrl = ad.GetField("ad_image_url");
@@ -592,9 +592,8 @@ namespace MelriRia
 				getAdNetworksPriority(placement, delegate
 				{
 					// A copy of the dictionary is passed so that a later server refresh cannot
-					// change it while the coroutine is walking it. The lists inside are still the
-					// same instances, though, so a refresh that clears a list can still affect a
-					// running walk.
+					// change it while the coroutine is walking it; the coroutine walks a copy of
+					// the placement's list too.
 					StartCoroutine(ShowInterstitialCoroutine(placement, new Dictionary<string, List<AdNetworkId>>(adNetworksPriorityDictionary)));
 				});
 			}
@@ -611,16 +610,14 @@ namespace MelriRia
 			// The placement must have an entry in the snapshot, or the dictionary lookup throws.
 			// Every network named in it must also be registered, which holds for each value of the
 			// enum.
-			foreach (AdNetworkId adNetworkId in adNeworksPriortyByPlacement[placement])
+			foreach (AdNetworkId adNetworkId in new List<AdNetworkId>(adNeworksPriortyByPlacement[placement]))
 			{
 				AdNetwork adNetwork = adNetworksDictionary[adNetworkId];
 				adNetwork.ShowInterstitial(placement);
 
-				// interval is never reset between networks, so it is a running total. Each network
-				// runs only until the placement's total living time has passed. Once the total is
-				// reached, every later network is called at once with no wait. For example, with a
-				// living time of 2, the first network waits four 0.5 s steps and the rest are
-				// called back to back.
+				// Each network gets the placement's living time, in 0.5 s steps, before the next
+				// one is asked.
+				interval = 0f;
 				while (interval < VideoAdPlacements.livingTimePerNetwork[placement])
 				{
 					yield return new WaitForSeconds(0.5f);

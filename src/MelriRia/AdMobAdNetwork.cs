@@ -33,6 +33,11 @@ namespace MelriRia
 			// interstitialsStatusDictionary by placement and throw if that placement is missing.
 			base.ShowInterstitial(placement);
 
+			// The previous ad is released before its replacement is built.
+			if (interstitial != null)
+			{
+				interstitial.Destroy();
+			}
 			interstitial = new InterstitialAd(GameConfig.data.getAdMobAdUnitId(placement));
 			// Only the latest placement is kept, so overlapping calls report their results under
 			// the most recent one.

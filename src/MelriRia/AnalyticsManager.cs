@@ -11,6 +11,7 @@ namespace MelriRia
         private readonly string ERROR_EVENT = "ERROR_EVENT";
 
         private bool usingAnalytics = true;
+        private bool reportingCrash = false;
         private IPlayer player;
 
         public AnalyticsManager() {
@@ -38,9 +39,7 @@ namespace MelriRia
         {
             if ((e == null) || (e.ExceptionObject == null))
                 return;
-            // Exact type match: subclasses such as NullReferenceException are ignored here and
-            // never reported.
-            if (e.ExceptionObject.GetType() != typeof(Exception))
+            if (!(e.ExceptionObject is Exception))
                 return;
             try
             {
@@ -134,12 +133,23 @@ namespace MelriRia
                 }
             }
             catch (Exception ex) {
-                Dictionary<string, string> dictionary = new Dictionary<string, string> {
-                    {"message", ex.Message}
-                };
-                analytics.logEvent("reportEvent crash AnalyticsManager", dictionary);
-                Debug.LogException(ex);
-                FireErrorEvent(ex, false);
+                // A report that fails while an earlier failure is being reported is not reported
+                // again, so a request that keeps failing does not recurse.
+                if (reportingCrash) {
+                    return;
+                }
+                reportingCrash = true;
+                try {
+                    Dictionary<string, string> dictionary = new Dictionary<string, string> {
+                        {"message", ex.Message}
+                    };
+                    analytics.logEvent("reportEvent crash AnalyticsManager", dictionary);
+                    Debug.LogException(ex);
+                    FireErrorEvent(ex, false);
+                }
+                finally {
+                    reportingCrash = false;
+                }
             }
         }
 

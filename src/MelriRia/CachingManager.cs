@@ -111,9 +111,11 @@ public class CachingManager : MonoBehaviour
 			string path = "" + Application.persistentDataPath + "/" + filename;
 			WWW www = new WWW(imageURL);
 			yield return www;
-			if (www.error == null && isValidTexture(www.texture))
+			// The texture is taken once: each read of www.texture makes a new one.
+			Texture2D getFromWeb = www.error == null ? www.texture : null;
+			www.Dispose();
+			if (getFromWeb != null && isValidTexture(getFromWeb))
 			{
-				Texture2D getFromWeb=www.texture;
 				// Re-encoded to PNG whatever the source format, so the cache file is what
 				// LoadImage reads back.
 				byte[] _bytes =getFromWeb.EncodeToPNG();

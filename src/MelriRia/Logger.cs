@@ -70,9 +70,7 @@ namespace MelriRia
 
 		private void OnLog(string condition, string stackTrace, LogType type)
 		{
-			// Records the stack trace at this callback rather than the stackTrace Unity passed in.
-			StackTrace st = new StackTrace();
-			mLogged(condition,st.ToString(),type);
+			mLogged(condition,stackTrace,type);
 		}
 
 		private void StoreLogData(string message, string stack, LogType type)

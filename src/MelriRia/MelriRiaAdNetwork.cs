@@ -39,8 +39,7 @@ namespace MelriRia
                               placement,
                               delegate(InterstitialData ad)
                               {
-                // An ad with no image URL is silently dropped: neither the shown nor the failed
-                // callback fires.
+                // An ad with no image URL counts as a failed load.
                 if (!string.IsNullOrEmpty(ad.ImageURL))
                 {
                     this.displayAd (ad);
@@ -53,6 +52,11 @@ namespace MelriRia
                     // Reports lastInterstitialPlacement rather than the placement captured in this
                     // callback, so two overlapping requests can both report the later one.
                     this.onInterstitialShow(this.adNetworkId, this.lastInterstitialPlacement);
+                }
+                else
+                {
+                    this.interstitialsStatusDictionary[placement].interstitialLoadFailed = true;
+                    this.onInterstitialLoadFailed(this.adNetworkId, this.lastInterstitialPlacement);
                 }
             }, delegate(InterstitialData obj) {
                 InterstitialDisplayStatus displayStatus = this.interstitialsStatusDictionary[placement];
@@ -80,15 +84,14 @@ namespace MelriRia
                                   {
                 Debug.Log("getinterstitial:" + request.text);
                 JSONObject obj = new JSONObject(request.text);
-                // The constructor always returns an object, so this check never skips; a missing
-                // "interstitials" field or missing element fields would throw on the next member
-                // access.
+                // The constructor always returns an object, so this check never skips; missing
+                // element fields would throw on the next member access.
                 if (obj != null) {
                     JSONObject data = obj.GetField("interstitials");
-                    // Only the first element of "interstitials" is used. An empty array goes to
-                    // onFailure; if onFailure is null, execution falls through and onSuccess gets
-                    // an ad with no fields set.
-                    if (data.Count > 0) {
+                    // Only the first element of "interstitials" is used. An empty array, or a reply
+                    // without it, goes to onFailure; if onFailure is null, execution falls through
+                    // and onSuccess gets an ad with no fields set.
+                    if (data && data.Count > 0) {
                         JSONObject element = data[0];
                         JSONObject image_url_data = element.GetField("interstitial_image_url");
                         JSONObject ad_url_data = element.GetField("ad_url");

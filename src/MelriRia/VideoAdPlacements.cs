@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace MelriRia
 {
     public class VideoAdPlacements {
-        // Seconds AdManager waits, in all, on a placement's first networks before it calls the rest at once.
+        // Seconds AdManager waits on each of a placement's networks before it asks the next.
         public static Dictionary<string, float> livingTimePerNetwork = new Dictionary<string, float>()
         {
             { "Level Up", 3f },
