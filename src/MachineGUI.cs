@@ -407,8 +407,7 @@ public class MachineGUI : MonoBehaviour {
 	}
 
     void MenuPressed () {
-		// Unhooks handlers before the scene unloads. Start subscribed most of these to OnClick, so
-		// only the menu handler's removal matches.
+		// Unhooks handlers before the scene unloads, from the button events Start subscribed them to.
 		disableEvents ();
 
 		Application.LoadLevel("MenuScene");
@@ -419,9 +418,9 @@ public class MachineGUI : MonoBehaviour {
 	}
 
 	void disableEvents () {
-		reelsSpinButton.OnDown -= SpinPressed;
-		openStoreButton.OnDown -= OpenStorePressed;
-		moreGamesButton.OnDown -= MoreGamesPressed;
+		reelsSpinButton.OnClick -= SpinPressed;
+		openStoreButton.OnClick -= OpenStorePressed;
+		moreGamesButton.OnClick -= MoreGamesPressed;
 		menuButton.OnDown -= MenuPressed;
 	}
 

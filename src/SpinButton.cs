@@ -101,15 +101,15 @@ public class SpinButton : MonoBehaviour
     /// head label.
     /// </summary>
     public virtual void SetButtonText(string text) {
+        updateTextualPositions();
 
-        headText.SetText(text);
+        SetHeadText(text);
 
         switch (text)
         {
             case "STOP":
                 if (!f_isAutoSpinInProgress)
                 {
-                    autoSpinText.SetText(string.Empty);
                     SetAutoSpinText(string.Empty);
                 }
                 else {
@@ -118,7 +118,7 @@ public class SpinButton : MonoBehaviour
 					
                 // The head text drops to the button's centre height while the secondary label is
                 // empty or shows the stop hint.
-                headText.transform.position = desiredAutoSpinTextPosition;
+                SetHeadTextPosition(desiredAutoSpinTextPosition);
                 break;
             case "SPIN":
                 SetAutoSpinText("Hold For Auto");

@@ -50,11 +50,10 @@ public class TurboSlotsLobbyMachineLockedPopup : MonoBehaviour {
 		while (!_popInAnimationCompleted)
 			yield return null;
 
-		// Destroy runs only when a listener is assigned; otherwise the popup object remains.
 		if (OnPopupClosed != null){
 			OnPopupClosed();
-			Destroy(gameObject);
 		}
+		Destroy(gameObject);
 	}
 
 	void PopIn()

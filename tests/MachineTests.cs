@@ -248,6 +248,8 @@ public class MachineTests : GameTest {
 	public void SpinButtonTextAndLayoutFollowStopAndSpin() {
 		MachineGUI gui = Screen();
 		SpinButton spin = gui.spinButton;
+		spin.SetButtonText("SPIN");
+		Assert.Equal(new Vector3(1, -2, 0), spin.headText.transform.position);
 		spin.UIButton.SimulateClick();
 		spin.SetButtonText("STOP");
 		Assert.Equal(("STOP", ""), (spin.headText.localisedMesh.text, spin.autoSpinText.localisedMesh.text));
@@ -261,6 +263,19 @@ public class MachineTests : GameTest {
 		spin.SetButtonText("STOP");
 		Assert.Equal("Stop Auto", spin.autoSpinText.localisedMesh.text);
 		Assert.True(spin.AutoSpinParticles.isPlaying);
+
+		gui.disableAutoSpin();
+		tk2dTextMesh head = spin.headText.localisedMesh, auto = spin.autoSpinText.localisedMesh;
+		head.gameObject.AddComponent<Tk2dTextComponent>();
+		auto.gameObject.AddComponent<Tk2dTextComponent>();
+		spin.headITextComponent = head.gameObject.AddComponent<LocalisedITextComponent>();
+		spin.autoSpinITextComponent = auto.gameObject.AddComponent<LocalisedITextComponent>();
+		(spin.headText, spin.autoSpinText) = (null, null);
+		EngineHost.Frame();
+		spin.SetButtonText("SPIN");
+		spin.SetButtonText("STOP");
+		Assert.Equal(("STOP", ""), (head.text, auto.text));
+		Assert.Equal(new Vector3(1, -3, 0), head.transform.position);
 	}
 
 	[Fact]

@@ -56,7 +56,9 @@ namespace MelriRia {
 				// onComplete runs only after the panel has shrunk to zero.
 				tk2dUIItem button = instructions.GetComponentsInChildren<tk2dUIItem>()[0];
 				
-				button.OnClick += delegate {
+				Action onDismiss = null;
+				onDismiss = delegate {
+					button.OnClick -= onDismiss;
 					GoTween scaleTween = instructions.transform.scaleTo(INSTRUCTIONS_SCALE_DURATION, new Vector3(0, 0, 1));
 					
 					scaleTween.setOnCompleteHandler(delegate {
@@ -66,6 +68,7 @@ namespace MelriRia {
 					
 					Go.addTween(scaleTween);
 				};
+				button.OnClick += onDismiss;
 			} else {
 				instructions.SetActive(false);
 				

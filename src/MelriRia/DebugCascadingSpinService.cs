@@ -67,9 +67,8 @@ namespace MelriRia
             {
                 foreach (OddsData item in newList)
                 {
-                    // Jackpot weight is 200 here, the same as the other symbols, while the
-                    // non-cascading service uses 20000.
-                    item.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 200);
+                    // The jackpot weight here is 20000, as in the non-cascading service.
+                    item.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 20000);
                 }
             }
 

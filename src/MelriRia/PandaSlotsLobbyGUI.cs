@@ -120,7 +120,7 @@ namespace MelriRia
 			
 				setScrollArrows(scroll.Value);
 				};
-			setScrollArrows(0);
+			setScrollArrows(_persistentData._lastScrollAreaPosition);
 		}
 		
 		

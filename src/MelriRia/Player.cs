@@ -91,8 +91,7 @@ namespace MelriRia {
 			// Decrement the score
 			double totalLevelScore = LevelComponent.getLevelUpNeededScore( this.getLevel() );
 			if( totalLevelScore <= this.getScore() ) {
-				// The leftover is cast to int, so a value above the int range would overflow.
-				this._gameData.score = (int)Math.Max(0, this.getScore() - totalLevelScore);
+				this._gameData.score = (long)Math.Max(0, this.getScore() - totalLevelScore);
 				this.addLevel(1);
 			}
 		}

@@ -105,8 +105,8 @@ namespace MelriRia.GUI
 				marker.SetLevel(level);
 			}
 			
-			// Greys the button and title only; nothing here restores the colour when the level is
-			// reached later.
+			// Greys the button and title below the required level, and restores them once it is
+			// reached.
 			if(level < RequiredLevel)
 			{
 				SpriteRenderer renderer = _machineButton.GetComponent<SpriteRenderer>();
@@ -114,6 +114,11 @@ namespace MelriRia.GUI
 				renderer.color = color;
 				Color titleColor = new Color(.67f, .67f, .67f, 1.0f);
 				_machineTitleText.color = titleColor;
+			}
+			else
+			{
+				_machineButton.GetComponent<SpriteRenderer>().color = Color.white;
+				_machineTitleText.color = Color.white;
 			}
 		}
 
