@@ -239,9 +239,7 @@ namespace MelriRia
 
 		public override void onStageDownloadStarted(string stageName)
 		{
-			// Despite the name, the parameterless overload starts the download display and
-			// disables the button.
-			machineButtons[stageName].onStageDownloadCompleted();			
+			machineButtons[stageName].onStageDownloadStarted();			
 		}
 
 		public override void SetUIStatus(bool enabled)

@@ -87,9 +87,9 @@ namespace MelriRia
 			_stageDownloadProgress.FinishDownloadSequence();
 		}
 		
-		public void onStageDownloadCompleted()
+		public void onStageDownloadStarted()
 		{
-			// Starts the download display and blocks presses until the completion overload
+			// Starts the download display and blocks presses until onStageDownloadCompleted
 			// re-enables the button.
 			button.enabled = false;
 			_stageDownloadProgress.StartDownloadSequence();
@@ -97,11 +97,11 @@ namespace MelriRia
 		
 		public void setStageDownloadStatus(bool isDownloading)
 		{
-			// A false value does nothing here; the display is cleared only by the completion
-			// overload.
+			// A false value does nothing here; the display is cleared only by
+			// onStageDownloadCompleted.
 			if(isDownloading)
 			{
-				onStageDownloadCompleted();
+				onStageDownloadStarted();
 			}
 		}
 

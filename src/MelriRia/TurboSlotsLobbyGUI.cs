@@ -201,8 +201,7 @@ namespace MelriRia
 
 		public override void onStageDownloadStarted(string stageName)
 		{
-			// The parameterless overload starts the download sequence on the button.
-			machineButtons[stageName].onStageDownloadCompleted();
+			machineButtons[stageName].onStageDownloadStarted();
 		}
 
 		public override void SetUIStatus(bool enabled)

@@ -98,7 +98,7 @@ namespace MelriRia{
 			_downloadProgressComponent.FinishDownloadSequence();
 		}
 		
-		public void onStageDownloadCompleted()
+		public void onStageDownloadStarted()
 		{
 			// Disabled during download so the machine cannot be pressed; re-enabled on completion.
 			button.enabled = false;
@@ -110,7 +110,7 @@ namespace MelriRia{
 			if (isDownloading)
 			{
 				// A false status does nothing; only completion ends the sequence.
-				onStageDownloadCompleted();
+				onStageDownloadStarted();
 			}
 		}
 	}
