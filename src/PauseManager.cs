@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -16,8 +15,8 @@ public class PauseManager
 
     private static PauseManager instance = new PauseManager();
 
-    private event Action OnPauseAction;
-    private event Action OnUnPauseAction;
+    public event Action OnPause;
+    public event Action OnUnPause;
 
     private List<string> pausers = new List<string>();
 
@@ -26,36 +25,6 @@ public class PauseManager
     public static PauseManager sharedManager()
     {
         return instance;
-    }
-
-
-    public event Action OnPause
-    {
-        // Synchronized accessors lock the instance, matching the lock(this) in Pause and UnPause.
-        [MethodImpl(MethodImplOptions.Synchronized)]
-        add
-        {
-            OnPauseAction = (Action)Delegate.Combine(this.OnPauseAction, value);
-        }
-        [MethodImpl(MethodImplOptions.Synchronized)]
-        remove
-        {
-            OnPauseAction = (Action)Delegate.Remove(this.OnPauseAction, value);
-        }
-    }
-
-    public event Action OnUnPause
-    {
-        [MethodImpl(MethodImplOptions.Synchronized)]
-        add
-        {
-            OnUnPauseAction = (Action)Delegate.Combine(this.OnUnPauseAction, value);
-        }
-        [MethodImpl(MethodImplOptions.Synchronized)]
-        remove
-        {
-            OnUnPauseAction = (Action)Delegate.Remove(this.OnUnPauseAction, value);
-        }
     }
 
 
@@ -74,9 +43,9 @@ public class PauseManager
                     {
                         Time.timeScale = 0.0f;
 
-                        if (this.OnPauseAction != null)
+                        if (this.OnPause != null)
                         {
-                            OnPauseAction();
+                            OnPause();
                         }
                         // isPaused is set after the handlers run, so handlers still see false.
                         isPaused = true;
@@ -103,9 +72,9 @@ public class PauseManager
                         // Resets the count in case it went negative.
                         numOfPauses = 0;
                         Time.timeScale = 1.0f;
-                        if (this.OnUnPauseAction != null)
+                        if (this.OnUnPause != null)
                         {
-                            OnUnPauseAction();
+                            OnUnPause();
                         }
                         isPaused = false;
                     }
