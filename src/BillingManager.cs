@@ -55,7 +55,7 @@ public class BillingManager{
 	{
 		if(0 < Unibiller.Errors.Length)
 		{
-			Dialog d = DialogManager.sharedManager()
+			DialogManager.sharedManager()
 				.displayAlert(DialogManager.PURCHASE_ALERT, 
 			              	  getPurchaseError(Unibiller.Errors[0]), 
 				       	      "OK", 
@@ -64,7 +64,7 @@ public class BillingManager{
 		}
 		else if(!billerIsReady)
 		{
-			Dialog d = DialogManager.sharedManager().displayAlert(
+			DialogManager.sharedManager().displayAlert(
 				DialogManager.PURCHASE_ALERT, 
 			              	  STORE_NOT_READY,
 			              	  "OK", 
@@ -173,7 +173,7 @@ public class BillingManager{
 		
 		if (0 < Unibiller.Errors.Length)
 		{
-			Dialog d = DialogManager.sharedManager()
+			DialogManager.sharedManager()
 										.displayAlert(DialogManager.PURCHASE_ALERT, 
 											       	  getPurchaseError(Unibiller.Errors[0]), 
 											       	  "OK", 

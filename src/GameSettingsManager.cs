@@ -74,7 +74,7 @@ public class SettingsData
     {
         if(PlayerPrefs.HasKey(MUTE_SETTING_TAG))
         {
-            mute = (PlayerPrefs.GetInt(MUTE_SETTING_TAG) == 1) && true;
+            mute = PlayerPrefs.GetInt(MUTE_SETTING_TAG) == 1;
         }
     }
 }

@@ -34,7 +34,7 @@ public class LegendSlotsLobbyMachineLockedPopup : MonoBehaviour {
 	
 	public void Show(Action onPopupClose)
 	{
-		Coroutine coroutine = StartCoroutine(ShowPopupCoroutine(onPopupClose));
+		StartCoroutine(ShowPopupCoroutine(onPopupClose));
 	}
 	
 	private IEnumerator ShowPopupCoroutine(Action onPopupClose)

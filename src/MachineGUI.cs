@@ -228,7 +228,7 @@ public class MachineGUI : MonoBehaviour {
 		if (SparkelsOnBetUpObject == null) {
 			UnityEngine.GameObject sparkelsEefect = (UnityEngine.GameObject)Resources.Load ("Prefabs/Effect/SparkelsOnBetUp");
 			SparkelsOnBetUpObject = (UnityEngine.GameObject)UnityEngine.GameObject.Instantiate (sparkelsEefect);
-			SparkelsOnBetUpObject.gameObject.transform.position=((UnityEngine.Component)((Component)betUpButton).GetComponentInChildren<tk2dSprite>()).gameObject.transform.position;
+			SparkelsOnBetUpObject.gameObject.transform.position=betUpButton.GetComponentInChildren<tk2dSprite>().gameObject.transform.position;
 			SparkelsOnBetUpObject.transform.parent=this.transform;
 		}
 		if (SparkelsOnBetUpObject != null) {
@@ -343,7 +343,7 @@ public class MachineGUI : MonoBehaviour {
 		
 		// After duration seconds the bar slides back automatically. A second pop-out before that
 		// retract moves the bar a further 170.
-		Coroutine retractRoutine=StartCoroutine (retractJackpotAfterDelay (duration));
+		StartCoroutine (retractJackpotAfterDelay (duration));
 	}
 	
 	IEnumerator retractJackpotAfterDelay (float delay) {

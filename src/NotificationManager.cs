@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class NotificationManager
@@ -21,6 +20,6 @@ public class NotificationManager
     /// </summary>
     public static void SendNotification(string title, string message, long delay)
     {
-        int result = ELANManager.SendNotification(title, message, delay);        
+        ELANManager.SendNotification(title, message, delay);        
     }
 }

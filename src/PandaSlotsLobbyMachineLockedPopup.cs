@@ -28,7 +28,7 @@ public class PandaSlotsLobbyMachineLockedPopup : MonoBehaviour {
 	
 	public void Show()
 	{
-		Coroutine cou = StartCoroutine(ShowPopupCoroutine());
+		StartCoroutine(ShowPopupCoroutine());
 	}
 
 	IEnumerator ShowPopupCoroutine()

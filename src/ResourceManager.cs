@@ -5,8 +5,6 @@ using System.Collections;
 
 using MelriRia;
 
-using SimpleJSONServerRequest = ServerRequest;
-
 using SmartLocalization;
 
 public class ResourceManager : MonoBehaviour {
@@ -141,7 +139,7 @@ public class ResourceManager : MonoBehaviour {
                     {"stage", stageName}
                 };
 
-                SimpleJSONServerRequest request = Reporter.getStandardServerRequestWithParameters(player, parameters);
+                ServerRequest request = Reporter.getStandardServerRequestWithParameters(player, parameters);
                 request.addField("stage_version", config.version);
 
                 request.sendRequest("getupdates.php",
@@ -153,8 +151,7 @@ public class ResourceManager : MonoBehaviour {
 							string downloadURL = downloadJsonObject.GetField("url").str;
 							Debug.Log("downloadURL=" + downloadURL);
 							
-							IEnumerator downloader = loadAssetBundle(downloadURL, stageName, config.version, false);
-							Coroutine downloaderRoutine = StartCoroutine(downloader);
+							StartCoroutine(loadAssetBundle(downloadURL, stageName, config.version, false));
                         }
                         else {
                             stagesBeingDownloaded.Remove(stageName);
@@ -184,8 +181,7 @@ public class ResourceManager : MonoBehaviour {
             }
         }
         else {
-            IEnumerator downloader = loadAssetBundle(stageName + ".unity3d", stageName, config.version, true);
-            Coroutine downloaderRoutine = StartCoroutine(downloader);
+            StartCoroutine(loadAssetBundle(stageName + ".unity3d", stageName, config.version, true));
         }
 
     }
@@ -193,7 +189,7 @@ public class ResourceManager : MonoBehaviour {
     public void UnloadStage(string stageName) {
         if (stageBundles.ContainsKey(stageName)) {
             stageBundles[stageName].Unload(true);
-            bool success = stageBundles.Remove(stageName);
+            stageBundles.Remove(stageName);
         }
     }
 
@@ -265,7 +261,7 @@ public class ResourceManager : MonoBehaviour {
 
     private void RemoveAssetBundleFromCache(string url, int version) {
         uint crc = 305402420;
-        WWW cachedVersion = WWW.LoadFromCacheOrDownload(url, version, crc);
+        WWW.LoadFromCacheOrDownload(url, version, crc);
     }
 
 
@@ -274,7 +270,7 @@ public class ResourceManager : MonoBehaviour {
     }
 
     public void LoadPrefabAsync(string name, string requestTag, Action<GameObject> onPrefabLoad) {
-        Coroutine request = StartCoroutine(AsyncPrefabLoadRoutine(requestTag, name, onPrefabLoad));
+        StartCoroutine(AsyncPrefabLoadRoutine(requestTag, name, onPrefabLoad));
     }
 
     private IEnumerator AsyncPrefabLoadRoutine(string requestTag, string name, Action<GameObject> onPrefabLoad) {

@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-using System.CodeDom.Compiler;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,7 +18,7 @@ public class ServerRequest : MonoBehaviour
     public static ServerRequest createRequest()
     {
         GameObject gameObject = new GameObject("ServerRequest");
-        Component request = gameObject.AddComponent(typeof(ServerRequest));
+        gameObject.AddComponent(typeof(ServerRequest));
         return gameObject.GetComponent<ServerRequest>();
     }
 
@@ -54,8 +52,7 @@ public class ServerRequest : MonoBehaviour
 
     public void sendRequest(string requestUrl, OnCompletion onCompletion, OnFailure onFailure)
     {
-        string fugueHost = HOST_MELRIRIA;
-        string url = string.Format("http://{0}/{1}", fugueHost, requestUrl);
+        string url = string.Format("http://{0}/{1}", HOST_MELRIRIA, requestUrl);
         WWW www = new WWW(url, parameters);
         onCompletionDelegate = onCompletion;
         onFailureDelegate = onFailure;
@@ -64,8 +61,7 @@ public class ServerRequest : MonoBehaviour
 
     public void sendSessionRequest(string requestUrl, string sessionId, OnCompletion onCompletion)
     {
-        string fugueHost = HOST_MELRIRIA;
-        string url = string.Format("http://{0}/{1}?PHPSESSID={2}", fugueHost, requestUrl, sessionId);
+        string url = string.Format("http://{0}/{1}?PHPSESSID={2}", HOST_MELRIRIA, requestUrl, sessionId);
 	WWW www = new WWW(url, parameters);
         onCompletionDelegate = onCompletion;
         StartCoroutine(getResult(www));

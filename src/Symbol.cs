@@ -79,10 +79,10 @@ public class Symbol : MonoBehaviour {
 		List<SymbolDimensions> symbolDimensions = heightConfigurations.getFullSymbolDimensionList();
 
 		// Remove all sized symbols that are taller than the passed height
-		int removed = symbolDimensions.RemoveAll( a => maxHeight < a.height );
+		symbolDimensions.RemoveAll( a => maxHeight < a.height );
 
 		// Remove all sized symbols that aren't allowed on the current reel
-		int removedReelReferences = symbolDimensions.RemoveAll( a => {
+		symbolDimensions.RemoveAll( a => {
 			bool isLimitedToSpecificReels = a.isLimitedToSpecificReels;
 			bool isAllow = a.specificReelsList.Contains(reelNumber);
 			// Sizes not limited to specific reels are kept whatever their reel list holds.
@@ -201,7 +201,7 @@ public class Symbol : MonoBehaviour {
 		int spriteIndex = UnityEngine.Random.Range(0, symbolSpriteNames.Count);
 		string newSpriteName = symbolSpriteNames[spriteIndex];
 		this.dimensions = heightConfiguration.getSymbolDimensionByItemId( ( (OddsData.SYMBOLS)symbolIndex ).ToString() );
-		bool result = this.sprite.SetSprite( newSpriteName );
+		this.sprite.SetSprite( newSpriteName );
 		this.spriteName = newSpriteName;
 	}
 	#endregion

@@ -172,7 +172,7 @@ namespace MelriRia
 		{
 			// Each network is a component on the manager's own GameObject, so it shares that
 			// object's lifetime.
-			AdNetwork adNetwork = gameObject.AddComponent<T>() as AdNetwork;
+			AdNetwork adNetwork = gameObject.AddComponent<T>();
 			// Dictionary.Add throws on a duplicate id, so each id may be registered only once.
 			adNetworksDictionary.Add(adNetworkId, adNetwork);
 
@@ -503,7 +503,7 @@ namespace MelriRia
 						int value;
 						// If parsing fails, value stays 0 and Duration_Sec keeps whatever AdData
 						// sets by default. Only positive durations are taken.
-						bool result = int.TryParse(duration.str, out value);
+						int.TryParse(duration.str, out value);
 						if(value > 0)
 						{
 							adData.Duration_Sec = value;

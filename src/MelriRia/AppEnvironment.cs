@@ -69,7 +69,7 @@ public class AppEnvironment : MonoBehaviour
         Application.targetFrameRate = 60;
         UnityEngine.Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-        var manager = ScreenManager.sharedManager();
+        ScreenManager.sharedManager();
         player = new Player();
         AnalyticsManager.sharedManager().setPlayer(player);
         // A stage already placed in the scene is reused as is; only when none exists is
@@ -101,7 +101,7 @@ public class AppEnvironment : MonoBehaviour
         NotificationManager.ClearRecivedNotifications();
 
 
-        GameSettingsManager gameSettingsManager = GameSettingsManager.sharedManager();
+        GameSettingsManager.sharedManager();
 
         BillingManager.sharedManager();
 
@@ -208,7 +208,7 @@ public class AppEnvironment : MonoBehaviour
     /// </summary>
     private void SetupUnirate()
     {
-        var ratingController = UniRate.Create();
+        UniRate.Create();
         UniRate.Instance.eventsUntilPrompt = 5;
         UniRate.Instance.daysUntilPrompt = 0.0f;
         UniRate.Instance.usesUntilPrompt = 0;

@@ -16,7 +16,6 @@ public class BonusInstantingComponent : MonoBehaviour {
         GameObject presetScoreBonus = ResourceManager.sharedManager.LoadPrefab("bonus", machineTag);
         GameObject bonusObj = (GameObject)GameObject.Instantiate(presetScoreBonus);
         IPresetScoreBonus bonus = bonusObj.GetComponent<AbstractPresetScoreBonus>();
-        var minigameScreen = bonusObj.GetComponent<Screen>();
         bonus.ShouldShowInstructions = false;
         bonus.SetResourceRequestTag(machineTag);
         bonus.SetBonusDenominator(LOWEST_BONUS_DENOMINATION);

@@ -88,23 +88,23 @@ namespace MelriRia {
 			
 			// The sprite is swapped while the item is at scale zero, so the change cannot be seen.
 			firstHideTween.setOnCompleteHandler(delegate {
-				bool didSucceed = item.sprite.SetSprite(spriteNames[bucketIndex]);
+				item.sprite.SetSprite(spriteNames[bucketIndex]);
 			});
 			
 			chain.append(firstHideTween);
 			
-			GoTweenChain secondHideTween = chain.append(item.transform.scaleTo(ITEM_SCALE_TWEEN_DURATION, new Vector3(1, 1, 1)));
+			chain.append(item.transform.scaleTo(ITEM_SCALE_TWEEN_DURATION, new Vector3(1, 1, 1)));
 			
 			GoTweenFlow moveFlow = new GoTweenFlow();
 			// The -0.5 offset on z places the item in front of the bucket while it flies.
-			GoTweenFlow moveFlowWithScale = moveFlow.insert(0, item.transform.positionTo(ITEM_SHOOTING_DURATION, buckets[bucketIndex].transform.position + new Vector3(0, 0, -0.5f)));
+			moveFlow.insert(0, item.transform.positionTo(ITEM_SHOOTING_DURATION, buckets[bucketIndex].transform.position + new Vector3(0, 0, -0.5f)));
 			GoTween scaleTweenDown = item.transform.scaleTo(ITEM_SHOOTING_DURATION, new Vector3(0, 0, 1));
 			
 			scaleTweenDown.easeType = GoEaseType.ExpoIn;
 			
-			GoTweenFlow moveAndScaleFlow = moveFlow.insert(0, scaleTweenDown);
+			moveFlow.insert(0, scaleTweenDown);
 			
-			GoTweenChain moveChain = chain.append(moveFlow);
+			chain.append(moveFlow);
 			
 			// The item is hidden and the bucket is filled only after the flight ends.
 			chain.setOnCompleteHandler(delegate {
@@ -135,7 +135,7 @@ namespace MelriRia {
 			int winningBucketIndex = (int)bonus.resultsAsList[bonus.resultsAsList.Count - 1].EntryValue;
 			
 			bounceLoopChain.append(buckets[winningBucketIndex].transform.scaleTo(0.5f, 1.25f));
-			GoTweenChain normalChain = bounceLoopChain.append(buckets[winningBucketIndex].transform.scaleTo(0.5f, 1.0f));
+			bounceLoopChain.append(buckets[winningBucketIndex].transform.scaleTo(0.5f, 1.0f));
 			
 			bounceLoopChain.play();
 			
@@ -143,7 +143,7 @@ namespace MelriRia {
 			
 			GoTweenFlow flow = new GoTweenFlow();
 			
-			GoTweenFlow winUIExpandTween = flow.insert(0, winUI.transform.scaleTo(0.7f, MAX_SCALE_FOR_WIN_UI));
+			flow.insert(0, winUI.transform.scaleTo(0.7f, MAX_SCALE_FOR_WIN_UI));
 			
 			GoTweenConfig config = new GoTweenConfig().setEaseType(GoEaseType.ExpoOut).
 			addTweenProperty(new IntTweenProperty("displayedScoreProp", score));
@@ -158,9 +158,9 @@ namespace MelriRia {
 			// Order: delay, then the panel growing while the score counts up, then the panel
 			// settling to scale 1, then a final delay.
 			GoTweenChain onFlowDoneChain = flowContainerChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
-			GoTweenChain flowChain = flowContainerChain.append(flow);
-			GoTweenChain chain = flowContainerChain.append(winUI.transform.scaleTo(0.4f, new Vector3(1, 1, 1)));
-			GoTweenChain onChainDoneChain = flowContainerChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
+			flowContainerChain.append(flow);
+			flowContainerChain.append(winUI.transform.scaleTo(0.4f, new Vector3(1, 1, 1)));
+			flowContainerChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
 			
 			flowContainerChain.setOnCompleteHandler (delegate {
 				onFlowDoneChain.destroy();

@@ -161,7 +161,7 @@ public class CachingManager : MonoBehaviour
 				FileInfo fileInfo = new FileInfo(path);
 				byte[] _bytes = binaryReader.ReadBytes((int)fileInfo.Length);
 				Texture2D inCacheTexture = new Texture2D (4, 4, TextureFormat.ARGB32, false);
-				bool isLoaded = inCacheTexture.LoadImage(_bytes);
+				inCacheTexture.LoadImage(_bytes);
 				return inCacheTexture;
 			}
 			finally
@@ -200,7 +200,7 @@ public class CachingManager : MonoBehaviour
         lock (this)
         {
             CachingManagerDownloadRequests req = null;
-            bool hasKey = dowanloadReuests.TryGetValue(imageURL, out req);
+            dowanloadReuests.TryGetValue(imageURL, out req);
             for (int i = 0; i < req.onCompletes.Count; i++)
             {
                 if (req.onCompletes[i] != null)

@@ -90,7 +90,7 @@ namespace MelriRia
                                 if (lastResult.actualSymbols[i][j] == 10)
                                 {
                                     resultSet.actualSymbols[i][j] = 10;
-                                    resultSet.actualSymbolsItemIds[i][j] = OddsData.SYMBOLS.WILD.ToString(); ;
+                                    resultSet.actualSymbolsItemIds[i][j] = OddsData.SYMBOLS.WILD.ToString();
                                 }
             // A clone is stored so later changes to the returned result do not alter the
             // sticky-wild source.

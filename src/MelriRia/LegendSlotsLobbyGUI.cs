@@ -101,7 +101,7 @@ namespace MelriRia
 			GameObject persistentData = GameObject.Find ("LobbyPersistentData");
 			if (persistentData == null) {
 				persistentData = new GameObject("LobbyPersistentData");
-				LegendSlotsLobbyPersistentData val = persistentData.AddComponent<LegendSlotsLobbyPersistentData>();
+				persistentData.AddComponent<LegendSlotsLobbyPersistentData>();
 			}
 
 			_persistentData = persistentData.GetComponent<LegendSlotsLobbyPersistentData>();

@@ -453,7 +453,7 @@ namespace MelriRia
 			float delta = machineButtons[name].gameObject.transform.position.x - focusObjectPlaceholder.transform.position.x;
 			float scroll = scrollableArea.Value + delta / scrollableArea.ContentLength;
 			
-			GoTween Scroll = TweenScrollToTarget(scroll, 0.5f, () =>{
+			TweenScrollToTarget(scroll, 0.5f, () =>{
 				isScrolling = false;
 			} );
 

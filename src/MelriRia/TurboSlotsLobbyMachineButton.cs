@@ -75,7 +75,7 @@ namespace MelriRia{
 			
 			var machineLockedPopupComponent = machineLockedPopup.GetComponent<TurboSlotsLobbyMachineLockedPopup>();
 			
-			machineLockedPopupComponent.SetText(string.Format(LanguageManager.Instance.GetTextValue("LEVEL {0}"), _currStageConfiguration.requiredLevel));;
+			machineLockedPopupComponent.SetText(string.Format(LanguageManager.Instance.GetTextValue("LEVEL {0}"), _currStageConfiguration.requiredLevel));
 			
 			machineLockedPopupComponent.OnPopupClosed += OnMachineLockedPopupClose;
 			

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Xml.Serialization;
 using System;
 using SmartLocalization;
 
@@ -68,7 +67,7 @@ namespace MelriRia
             if (lobbyPersistentDataObject == null)
             {
                 lobbyPersistentDataObject = new GameObject("LobbyPersistentData");
-                var component = lobbyPersistentDataObject.AddComponent<UnicornSlotsLobbyPersistentData>();
+                lobbyPersistentDataObject.AddComponent<UnicornSlotsLobbyPersistentData>();
             }
 
             pd = lobbyPersistentDataObject.GetComponent<UnicornSlotsLobbyPersistentData>();
@@ -96,7 +95,7 @@ namespace MelriRia
                         // Converts the world-space gap into a scroll fraction: a gap of 50 units
                         // over a content length of 1000 moves the scroll value by 0.05.
                         float val = scrollableArea.Value + distance / scrollableArea.ContentLength;
-			   		    var localtween = TweenScrollToTarget(val, 0.5f, () => { isAnimating = false; });
+			   		    TweenScrollToTarget(val, 0.5f, () => { isAnimating = false; });
                         pd._lastScrollAreaPosition = val;
                     };
 

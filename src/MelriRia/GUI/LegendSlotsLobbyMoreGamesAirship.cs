@@ -47,7 +47,7 @@ namespace MelriRia.GUI
 			inPosition.x = -this.renderer.bounds.size.x;
 			
 			this.transform.position = outPosition;
-			Coroutine cou = StartCoroutine(AirshipFlightCoroutine());
+			StartCoroutine(AirshipFlightCoroutine());
 		}
 		// Update is called once per frame
 		void Update () 
