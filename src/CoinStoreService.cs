@@ -40,17 +40,17 @@ public class CoinStoreService
         req.sendRequest("getcoinstore.php", (WWW response) =>
         {
             Debug.Log("getcoinstore:" + response.text);
-            JSONObject E = new JSONObject(response.text);
-            if(E)
+            JSONObject jsonResult = new JSONObject(response.text);
+            if(jsonResult)
 			{
-                JSONObject URLField = E.GetField("saleImage");
+                JSONObject URLField = jsonResult.GetField("saleImage");
                 if (URLField)
 				    salePromoImageURL = URLField.str;
-                JSONObject defaultCoinPackField = E.GetField("defaultPack");
+                JSONObject defaultCoinPackField = jsonResult.GetField("defaultPack");
                 if (defaultCoinPackField)
                     defaultCoinPack = defaultCoinPackField.str;
                 
-                JSONObject coinpacksField = E.GetField("coinpacks");
+                JSONObject coinpacksField = jsonResult.GetField("coinpacks");
                 if (coinpacksField)
                 {
                     // Runs 1..Count to match the 1-based "coinpackN" names; a pack is updated only
@@ -58,11 +58,11 @@ public class CoinStoreService
                     // stay.
                     for(int i=1;i<=coinPacks.Count;i++)
                     {
-                        JSONObject E2 = coinpacksField.GetField("coinpack" + i);
-                        if (E2)
+                        JSONObject coinpackField = coinpacksField.GetField("coinpack" + i);
+                        if (coinpackField)
                         {
-                            JSONObject coinsField = E2.GetField("coins");
-                            JSONObject freecoinsField = E2.GetField("freecoins");
+                            JSONObject coinsField = coinpackField.GetField("coins");
+                            JSONObject freecoinsField = coinpackField.GetField("freecoins");
                             if (coinsField)
                             {
                                 if(freecoinsField)

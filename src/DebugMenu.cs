@@ -59,8 +59,8 @@ public class DebugMenu : MonoBehaviour {
     {
         double levelUpNeededScore = LevelComponent.getLevelUpNeededScore(player.getLevel());
         // The needed score is cast to int, so values above int range overflow.
-        long cureentScore = (int)levelUpNeededScore - player.getScore();
-        player.addScore(cureentScore);
+        long missingScore = (int)levelUpNeededScore - player.getScore();
+        player.addScore(missingScore);
     }
 
     private void onJackpotToggle(tk2dUIToggleButton obj)

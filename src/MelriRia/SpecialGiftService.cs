@@ -39,7 +39,7 @@ namespace MelriRia
 	public class SpecialGiftService
 	{
 		private bool isSpecialGift;
-		private SpecialGift sg;
+		private SpecialGift specialGift;
 
 		/// <summary>
 		/// Starts with no gift and an empty placeholder, so GetSpecialGift never returns null.
@@ -47,7 +47,7 @@ namespace MelriRia
 		public SpecialGiftService ()
 		{
 			isSpecialGift = false;
-			sg=new SpecialGift(0,0,string.Empty);
+			specialGift=new SpecialGift(0,0,string.Empty);
 		}
 
         /// <summary>
@@ -60,13 +60,13 @@ namespace MelriRia
              req.sendRequest("specialgift.php",(WWW response) =>
              {
                  Debug.Log("specialgift:"+response.text);
-                 JSONObject E = new JSONObject(response.text);
-                 if(E)
+                 JSONObject jsonResult = new JSONObject(response.text);
+                 if(jsonResult)
                  {
-                     JSONObject coinsField = E.GetField("coinsgift");
-                     JSONObject levelsField = E.GetField("levelsgift");
-                     JSONObject messageField = E.GetField("gifttext");
-                     JSONObject isGiftField = E.GetField("isgift");
+                     JSONObject coinsField = jsonResult.GetField("coinsgift");
+                     JSONObject levelsField = jsonResult.GetField("levelsgift");
+                     JSONObject messageField = jsonResult.GetField("gifttext");
+                     JSONObject isGiftField = jsonResult.GetField("isgift");
 
                      // isgift must be present; coins and levels default to 0 when their fields are
                      // absent.
@@ -90,7 +90,7 @@ namespace MelriRia
 
                          // Replaces the earlier gift; on a no-gift response the old gift object
                          // stays but HasSpecialGift reports false.
-                         sg = new SpecialGift(coins, levels, message);
+                         specialGift = new SpecialGift(coins, levels, message);
                          isSpecialGift = true;
                      }
                      else
@@ -112,7 +112,7 @@ namespace MelriRia
 			   			
 		public SpecialGift GetSpecialGift ()
 		{
-			return sg;
+			return specialGift;
 		}
 	}
  }

@@ -51,7 +51,7 @@ namespace MelriRia
 
 			_persistentData = persistentDataGameObject.GetComponent<TurboSlotsLobbyPersistentData>();
 			
-			var totalWidth = 0f;
+			var scrollAreaPosition = 0f;
 
 			var buttons = TurboSlotsLobbyMachineButtonsHost.GetComponentsInChildren<TurboSlotsLobbyMachineButton>();
 			foreach(var button in buttons){
@@ -69,8 +69,8 @@ namespace MelriRia
 			}
 
 			// Stored value is a 0..1 scroll fraction, set without raising OnScroll.
-			totalWidth = _persistentData._lastScrollAreaPosition;
-			scrollableArea.SetScrollPercentWithoutEvent(totalWidth);
+			scrollAreaPosition = _persistentData._lastScrollAreaPosition;
+			scrollableArea.SetScrollPercentWithoutEvent(scrollAreaPosition);
 		}
 
 		// Use this for initialization

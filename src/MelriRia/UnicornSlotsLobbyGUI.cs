@@ -29,7 +29,7 @@ namespace MelriRia
         public UnityEngine.GameObject _downloadFailedPopupPrefab;
 
         Dictionary<string, UnicornSlotsLobbyMachineButton> machineButtons = new Dictionary<string, UnicornSlotsLobbyMachineButton>();
-        UnicornSlotsLobbyPersistentData pd;
+        UnicornSlotsLobbyPersistentData persistentData;
         public tk2dUIScrollableArea scrollableArea;
         public WipeAnimator wipeAnimator;
         public GameObject goldenFrame;
@@ -70,7 +70,7 @@ namespace MelriRia
                 lobbyPersistentDataObject.AddComponent<UnicornSlotsLobbyPersistentData>();
             }
 
-            pd = lobbyPersistentDataObject.GetComponent<UnicornSlotsLobbyPersistentData>();
+            persistentData = lobbyPersistentDataObject.GetComponent<UnicornSlotsLobbyPersistentData>();
 
             float scrollValue = 0.0f;
 
@@ -96,7 +96,7 @@ namespace MelriRia
                         // over a content length of 1000 moves the scroll value by 0.05.
                         float val = scrollableArea.Value + distance / scrollableArea.ContentLength;
 			   		    TweenScrollToTarget(val, 0.5f, () => { isAnimating = false; });
-                        pd._lastScrollAreaPosition = val;
+                        persistentData._lastScrollAreaPosition = val;
                     };
 
                 // Only stage buttons get a stage configuration; other buttons keep a null one, so
@@ -109,7 +109,7 @@ namespace MelriRia
 
             // Restores the position saved by the last press or scroll, so the lobby reopens where
             // the player left it.
-            scrollValue = pd._lastScrollAreaPosition;
+            scrollValue = persistentData._lastScrollAreaPosition;
 
             scrollableArea.OnSwipeScrollEnd += onScrollRelease;
             scrollableArea.OnSwipeScrollStart += onScrollStart;
@@ -148,15 +148,15 @@ namespace MelriRia
         {
             var config = new GoTweenConfig();
             config.floatProp("scrollProgressProp", target, false);
-            var config2 = new GoTween(this, duration, config, (a) => 
+            var scrollTween = new GoTween(this, duration, config, (a) => 
                 {
                     onAnimationComplete();
                 }
                 );
 
-            Go.addTween(config2);
+            Go.addTween(scrollTween);
 
-            return config2;
+            return scrollTween;
         }
 
         void Start()
@@ -165,7 +165,7 @@ namespace MelriRia
             collectButton.OnCollectPress += onCollectPress;
             settingsButton.OnClick += onSettingsPress;
             // Saves every scroll event so the position survives leaving the lobby.
-            scrollableArea.OnScroll += scroll => pd._lastScrollAreaPosition = scroll.Value;
+            scrollableArea.OnScroll += scroll => persistentData._lastScrollAreaPosition = scroll.Value;
         }
 
         void OnPlay()

@@ -150,15 +150,15 @@ namespace MelriRia.Bonuses
 
 			// A press after ITEM_END has been dequeued finds the queue empty, and Dequeue throws
 			// on an empty queue.
-			ItemData config = _GamePlays.Dequeue ();
+			ItemData itemData = _GamePlays.Dequeue ();
 
-			switch (config.m_Type)
+			switch (itemData.m_Type)
 			{
 				case CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_END:
 					StartCoroutine (processItemEndPressed (item));
 					break;
 				case CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_SCORE:
-					item.SetItemValue(config.m_extra);
+					item.SetItemValue(itemData.m_extra);
 					StartCoroutine (processItemScorePressed (item));
 					break;
 				case CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_SHUFFLE:
