@@ -226,8 +226,8 @@ public class MachineGUI : MonoBehaviour {
 	/// </summary>
 	public void showNewMaxBet() {
 		if (SparkelsOnBetUpObject == null) {
-			UnityEngine.GameObject sparkelsEefect = (UnityEngine.GameObject)Resources.Load ("Prefabs/Effect/SparkelsOnBetUp");
-			SparkelsOnBetUpObject = (UnityEngine.GameObject)UnityEngine.GameObject.Instantiate (sparkelsEefect);
+			GameObject sparkelsEefect = (GameObject)Resources.Load ("Prefabs/Effect/SparkelsOnBetUp");
+			SparkelsOnBetUpObject = (GameObject)GameObject.Instantiate (sparkelsEefect);
 			SparkelsOnBetUpObject.gameObject.transform.position=betUpButton.GetComponentInChildren<tk2dSprite>().gameObject.transform.position;
 			SparkelsOnBetUpObject.transform.parent=this.transform;
 		}
@@ -247,10 +247,10 @@ public class MachineGUI : MonoBehaviour {
 		// The free-spins sparkle effect is created lazily on first use. It sits 0.1 closer on z
 		// than the container so it draws in front, and it copies the container's parent and scale.
 		if (SparkelsOnFreeSpinsContainer == null) {
-			SparkelsOnFreeSpinsContainer = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(((UnityEngine.GameObject)Resources.Load ("Prefabs/Effect/SparkelsOnFreeSpinsContainer")));
-			UnityEngine.GameObject container = this.freeSpinsContainer;
+			SparkelsOnFreeSpinsContainer = (GameObject)UnityEngine.Object.Instantiate(Resources.Load ("Prefabs/Effect/SparkelsOnFreeSpinsContainer"));
+			GameObject container = this.freeSpinsContainer;
 			SparkelsOnFreeSpinsContainer.gameObject.transform.parent=container.gameObject.transform.parent;
-			SparkelsOnFreeSpinsContainer.gameObject.transform.position= new UnityEngine.Vector3(container.gameObject.transform.position.x,container.gameObject.transform.position.y, container.gameObject.transform.position.z-0.1f);
+			SparkelsOnFreeSpinsContainer.gameObject.transform.position= new Vector3(container.gameObject.transform.position.x,container.gameObject.transform.position.y, container.gameObject.transform.position.z-0.1f);
 			SparkelsOnFreeSpinsContainer.gameObject.transform.localScale=container.gameObject.transform.localScale;
 		}
 
@@ -260,14 +260,14 @@ public class MachineGUI : MonoBehaviour {
 		if (freeSpins > 0) {
 			spinButton.gameObject.SetActive(false);
 			freeSpinsContainer.SetActive(true);
-			foreach(UnityEngine.ParticleSystem pSystem in SparkelsOnFreeSpinsContainer.GetComponentsInChildren<UnityEngine.ParticleSystem>()){
+			foreach(ParticleSystem pSystem in SparkelsOnFreeSpinsContainer.GetComponentsInChildren<ParticleSystem>()){
 				pSystem.enableEmission=true;
 			}
 		} else {
 			spinButton.gameObject.SetActive(true);
 			freeSpinsContainer.SetActive(false);
 			
-			foreach(UnityEngine.ParticleSystem pSystem in SparkelsOnFreeSpinsContainer.GetComponentsInChildren<UnityEngine.ParticleSystem>()){
+			foreach(ParticleSystem pSystem in SparkelsOnFreeSpinsContainer.GetComponentsInChildren<ParticleSystem>()){
 				pSystem.enableEmission=false;
 			}
 		}
@@ -288,8 +288,8 @@ public class MachineGUI : MonoBehaviour {
 			if (winAmount > 0) {
 				lastwinAmount=winAmount;
 
-				UnityEngine.GameObject sparkelsEefect = (UnityEngine.GameObject)Resources.Load ("Prefabs/Effect/SparkelsOnWin");
-				UnityEngine.GameObject SparkelsOnWinContainer = (UnityEngine.GameObject)UnityEngine.Object.Instantiate (sparkelsEefect);
+				GameObject sparkelsEefect = (GameObject)Resources.Load ("Prefabs/Effect/SparkelsOnWin");
+				GameObject SparkelsOnWinContainer = (GameObject)UnityEngine.Object.Instantiate (sparkelsEefect);
 				// Lifted by the label's half-height so the effect sits at the label's top edge.
 				SparkelsOnWinContainer.transform.position=new Vector3(winLabel.gameObject.transform.position.x, winLabel.gameObject.transform.position.y + winLabel.gameObject.renderer.bounds.extents.y, winLabel.gameObject.transform.position.z);
 			}

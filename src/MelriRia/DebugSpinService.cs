@@ -80,16 +80,16 @@ namespace MelriRia
             resultSet.flyingSackWinAmountBeforeMult = new FlyingSackGenerator().GenerateSackWin(oddService.getSackOdds(), 0);
             resultSet.setActualAndVisibleSymbols(str);
 
-            // Sticky wilds copy every symbol 10 from the previous result onto the same cell and
+            // Sticky wilds copy every wild from the previous result onto the same cell and
             // set its item id to WILD.
             if (machineSettings.ENABLE_STICKY_WILDS)
                 if (stickWilds)
                     if (lastResult != null)
                         for (int i = 0; i < lastResult.actualSymbols.Length; i++)
                             for (int j = 0; j < lastResult.actualSymbols[i].Length; j++)
-                                if (lastResult.actualSymbols[i][j] == 10)
+                                if (lastResult.actualSymbols[i][j] == (int)OddsData.SYMBOLS.WILD)
                                 {
-                                    resultSet.actualSymbols[i][j] = 10;
+                                    resultSet.actualSymbols[i][j] = (int)OddsData.SYMBOLS.WILD;
                                     resultSet.actualSymbolsItemIds[i][j] = OddsData.SYMBOLS.WILD.ToString();
                                 }
             // A clone is stored so later changes to the returned result do not alter the

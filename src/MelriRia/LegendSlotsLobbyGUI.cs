@@ -62,10 +62,10 @@ namespace MelriRia
 				sortedMachineList.Add(machinePanel);
 				// Each panel forwards its press through onMachineButtonPress so the scroll
 				// position is saved before the machine opens.
-				machinePanel.OnMachineButtonPress += new System.Action<string>(delegate(string name)
+				machinePanel.OnMachineButtonPress += delegate(string name)
 				{
 					onMachineButtonPress(name);
-				});
+				};
 				StageConfiguration stageConfiguration = getStageConfiguration(machinePanel.MachineName);
 				machinePanel.Init(_machineLockedPopupPrefab, stageConfiguration);
 			}

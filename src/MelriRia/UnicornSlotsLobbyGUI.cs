@@ -26,7 +26,7 @@ namespace MelriRia
         public tk2dUIItem settingsButton;
         public tk2dUIItem playButton;
         public GameObject TurboSlotsLobbyMachineButtonsHost;
-        public UnityEngine.GameObject _downloadFailedPopupPrefab;
+        public GameObject _downloadFailedPopupPrefab;
 
         Dictionary<string, UnicornSlotsLobbyMachineButton> machineButtons = new Dictionary<string, UnicornSlotsLobbyMachineButton>();
         UnicornSlotsLobbyPersistentData persistentData;
@@ -35,7 +35,7 @@ namespace MelriRia
         public GameObject goldenFrame;
         bool isDragging;
         bool isAnimating;
-        public UnityEngine.GameObject stageDownloadPrefab;
+        public GameObject stageDownloadPrefab;
         float scrollProgressVal = 0.0f;
 
 	   private GoTween tween;
@@ -81,7 +81,7 @@ namespace MelriRia
                 // Dictionary.Add throws on a duplicate key, so every machine button under the host
                 // needs a distinct machineName.
                 machineButtons.Add(name, button);
-                button.onMachinePress += (UnicornSlotsLobbyMachineButton target, System.String machineName) =>
+                button.onMachinePress += (UnicornSlotsLobbyMachineButton target, string machineName) =>
                     {
                         ShowMachine(target);
                         //prevent any scrolling while selecting a machine

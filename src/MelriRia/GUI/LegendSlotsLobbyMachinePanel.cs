@@ -61,10 +61,10 @@ namespace MelriRia.GUI
 		private void Awake()
 		{
 			
-			_machineButton.onMachinePress += new System.Action<string>(delegate(string name)
+			_machineButton.onMachinePress += delegate(string name)
 			{
 				OnMachinePress(name);
-			});
+			};
 			_downloadProgressBar = GetComponent<LegendSlotsLobbyStageDownloadProgress>();
 			
 		}
