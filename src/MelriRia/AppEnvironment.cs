@@ -74,10 +74,10 @@ public class AppEnvironment : MonoBehaviour
         AnalyticsManager.sharedManager().setPlayer(player);
         // A stage already placed in the scene is reused as is; only when none exists is
         // FIRST_STAGE loaded from resources.
-        var stageTransform = GameObject.Find("stage");
-        if (stageTransform != null)
+        var stageObject = GameObject.Find("stage");
+        if (stageObject != null)
         {
-            AbstractStage stageScript = stageTransform.GetComponent<AbstractStage>();
+            AbstractStage stageScript = stageObject.GetComponent<AbstractStage>();
             InitStageScript(stageScript, StageOpenTriggerType.OnApplicationLaunch);
             this.stage = stageScript;
         }

@@ -172,13 +172,13 @@ namespace MelriRia
 				// On failure the button is not restored until the popup closes, so the machine
 				// stays in its downloading state under the popup.
 				SetUIStatus(false);
-				var _downloadFailedPopup = (GameObject) Instantiate(_downloadFailedPopupPrefab);
-				_downloadFailedPopup.transform.parent = transform;
-				var positionSave = _downloadFailedPopup.transform.position;
+				var downloadFailedPopupObject = (GameObject) Instantiate(_downloadFailedPopupPrefab);
+				downloadFailedPopupObject.transform.parent = transform;
+				var positionSave = downloadFailedPopupObject.transform.position;
 				// Moves the popup 5 units toward the camera so it draws in front of the lobby.
 				positionSave.z -= 5f;
-				_downloadFailedPopup.transform.position = positionSave;
-				var downloadFailedPopup = _downloadFailedPopup.GetComponent<LobbyDownloadFailedPopup>();
+				downloadFailedPopupObject.transform.position = positionSave;
+				var downloadFailedPopup = downloadFailedPopupObject.GetComponent<LobbyDownloadFailedPopup>();
 				downloadFailedPopup.Show(delegate {
 					SetUIStatus(true);
 					machineButtons[stageName].onStageDownloadCompleted(downloadSucceeded, resultString);

@@ -73,14 +73,14 @@ namespace MelriRia
             config.colorProp("color", targetColor, false);
             config.setEaseType(GoEaseType.SineInOut);
 
-            var tween2 = new GoTween(_downloadingTextSprite, 1.0f, config,
+            var tween = new GoTween(_downloadingTextSprite, 1.0f, config,
                                     a =>
                                     {
                                         // Toggle the fade direction.
                                         var newDirection = (FadeDirection)(((int)direction + 1) & 1);
                                         RunTextFadeAnimation(newDirection);
                                     });
-            Go.addTween(tween2);
+            Go.addTween(tween);
         }
 
         void SetVisibility(bool show)
