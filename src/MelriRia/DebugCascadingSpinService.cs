@@ -72,10 +72,10 @@ namespace MelriRia
                 }
             }
 
-            string[][] str = this.symbolsGenerator.generate(columns, rows, newList, machineSettings.HEIGHT_CONFIGURATION);
+            string[][] symbols = this.symbolsGenerator.generate(columns, rows, newList, machineSettings.HEIGHT_CONFIGURATION);
             ResultSet resultSet = new ResultSet(machineSettings.HEIGHT_CONFIGURATION);
             resultSet.flyingSackWinAmountBeforeMult = new FlyingSackGenerator().GenerateSackWin(oddService.getSackOdds(), 0);
-            resultSet.setActualAndVisibleSymbols(str);
+            resultSet.setActualAndVisibleSymbols(symbols);
             return resultSet;
         }
     }

@@ -75,10 +75,10 @@ namespace MelriRia
                 }
             }
 
-            string[][] str = this.symbolsGenerator.generate(columns, rows, newList, machineSettings.HEIGHT_CONFIGURATION);
+            string[][] symbols = this.symbolsGenerator.generate(columns, rows, newList, machineSettings.HEIGHT_CONFIGURATION);
             ResultSet resultSet = new ResultSet(machineSettings.HEIGHT_CONFIGURATION);
             resultSet.flyingSackWinAmountBeforeMult = new FlyingSackGenerator().GenerateSackWin(oddService.getSackOdds(), 0);
-            resultSet.setActualAndVisibleSymbols(str);
+            resultSet.setActualAndVisibleSymbols(symbols);
 
             // Sticky wilds copy every wild from the previous result onto the same cell and
             // set its item id to WILD.

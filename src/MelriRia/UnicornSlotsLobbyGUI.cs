@@ -208,9 +208,9 @@ namespace MelriRia
         public override void setLevel(int level)
         {
             levelComponent.setLevel(level);
-            foreach (var v in machineButtons.Values)
+            foreach (var button in machineButtons.Values)
             {
-                v.updateLockState(level);
+                button.updateLockState(level);
             }
         }
 
